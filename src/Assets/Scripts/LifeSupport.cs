@@ -1,0 +1,10 @@
+using DG.Tweening;
+using UnityEngine;
+
+public class LifeSupportBehaviour : PropBehaviour
+{
+    public LifeSupportBehaviour() : base(PropPrototypeId.LifeSupport)
+    {
+        
+    }
+}

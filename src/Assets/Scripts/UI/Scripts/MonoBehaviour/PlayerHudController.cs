@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UIElements;
+
+public class PlayerHudController : MonoBehaviour
+{
+    public VisualElement rootVisualElement;
+
+    void Awake()
+    {
+        rootVisualElement = FindObjectOfType<ScreenUIHolder>().GetComponent<UIDocument>().rootVisualElement;
+    }
+}

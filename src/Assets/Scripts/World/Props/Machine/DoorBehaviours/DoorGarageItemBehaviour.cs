@@ -1,0 +1,4 @@
+public class DoorGarageItemBehaviour : DoorBehaviour
+{
+    public DoorGarageItemBehaviour() : base(PropPrototypeId.DoorGarageItem) { }
+}

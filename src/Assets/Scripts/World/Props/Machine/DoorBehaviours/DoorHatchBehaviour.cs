@@ -1,0 +1,4 @@
+public class DoorHatchBehaviour : DoorBehaviour
+{
+    public DoorHatchBehaviour() : base(PropPrototypeId.DoorHatch) { }
+}

@@ -1,0 +1,4 @@
+public class DoorMaintBehaviour : DoorBehaviour
+{
+    public DoorMaintBehaviour() : base(PropPrototypeId.DoorMaint) { }
+}

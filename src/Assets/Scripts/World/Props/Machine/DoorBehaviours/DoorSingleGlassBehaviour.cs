@@ -1,0 +1,4 @@
+public class DoorSingleGlassBehaviour : DoorBehaviour
+{
+    public DoorSingleGlassBehaviour() : base(PropPrototypeId.DoorSingleGlass) { }
+}

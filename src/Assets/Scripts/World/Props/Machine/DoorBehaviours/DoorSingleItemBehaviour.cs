@@ -1,0 +1,4 @@
+public class DoorSingleItemBehaviour : DoorBehaviour
+{
+    public DoorSingleItemBehaviour() : base(PropPrototypeId.DoorSingleItem) { }
+}

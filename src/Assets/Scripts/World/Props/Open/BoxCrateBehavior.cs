@@ -1,0 +1,4 @@
+public class BoxCrateBehavior : OpenableBehavior
+{
+    public BoxCrateBehavior() : base(PropPrototypeId.BoxCrate) { }
+}

@@ -1,0 +1,4 @@
+public class CanisterRackBehavior : RefreshableLootBehavior
+{
+    public CanisterRackBehavior() : base(PropPrototypeId.CanisterRack) { }
+}

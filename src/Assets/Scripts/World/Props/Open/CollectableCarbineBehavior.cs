@@ -1,0 +1,7 @@
+using Unity.VisualScripting;
+using UnityEngine;
+
+public class CollectableCarbineBehaviour : MultiPartCollectable
+{
+    public CollectableCarbineBehaviour() : base(PropPrototypeId.CollectableCarbine) { }
+}

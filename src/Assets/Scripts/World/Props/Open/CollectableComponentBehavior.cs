@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CollectableComponentBehavior : CollectableItemBehavior
+{
+    public CollectableComponentBehavior() : base(PropPrototypeId.CollectableComponent) { }
+}

@@ -1,0 +1,4 @@
+public class CollectableDroneBehavior : MultiPartCollectable
+{
+    public CollectableDroneBehavior() : base(PropPrototypeId.CollectableDrone) { }
+}

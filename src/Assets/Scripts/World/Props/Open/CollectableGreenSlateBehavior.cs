@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CollectableGreenSlateBehavior : CollectableItemBehavior
+{
+    public CollectableGreenSlateBehavior() : base(PropPrototypeId.CollectableGreenSlate) { }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CollectableOverrideModuleBehavior : CollectableItemBehavior
+{
+    public CollectableOverrideModuleBehavior() : base(PropPrototypeId.CollectableOverrideModule) { }
+}

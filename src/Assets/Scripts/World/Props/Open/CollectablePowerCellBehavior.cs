@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CollectablePowerCellBehavior : CollectableItemBehavior
+{
+    public CollectablePowerCellBehavior() : base(PropPrototypeId.CollectablePowerCell) { }
+}

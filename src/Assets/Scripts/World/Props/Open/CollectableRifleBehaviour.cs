@@ -1,0 +1,7 @@
+using Unity.VisualScripting;
+using UnityEngine;
+
+public class CollectableRifleBehaviour : MultiPartCollectable
+{
+    public CollectableRifleBehaviour() : base(PropPrototypeId.CollectableRifle) { }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CollectableStructBehavior : CollectableItemBehavior
+{
+    public CollectableStructBehavior() : base(PropPrototypeId.CollectableStruct) { }
+}

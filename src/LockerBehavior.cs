@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LockerBehavior : OpenableBehavior
+{
+    public LockerBehavior() : base(PropPrototypeId.Locker)
+    {
+    }
+}

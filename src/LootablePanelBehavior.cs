@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LootablePanelBehavior : RefreshableLootBehavior
+{
+    public LootablePanelBehavior() : base(PropPrototypeId.LootablePanel)
+    {
+    }
+}

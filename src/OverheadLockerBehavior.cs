@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UIElements;
+
+public class OverheadLockerBehavior : RefreshableLootBehavior
+{
+    public OverheadLockerBehavior() : base(PropPrototypeId.OverheadLocker)
+    {
+    }
+}
