@@ -42,7 +42,7 @@ public class PipeVisionRenderPass : ScriptableRenderPass, IDisposable
     private Dictionary<PropPrototypeId, WireframeBatch> wireframeBatches = new Dictionary<PropPrototypeId, WireframeBatch>();
     private Dictionary<PropPrototypeId, WireframeBatch> wireframeBoxBatches = new Dictionary<PropPrototypeId, WireframeBatch>();
 
-    private int fluidColourCount = Enum.GetValues(typeof(FluidPrototypeId)).Cast<FluidPrototypeId>().Select(x => (int)((byte)x)).Max();
+    private int fluidColourCount = Enum.GetValues(typeof(FluidPrototypeId)).Cast<FluidPrototypeId>().Select(x => (int)((byte)x)).Max() + 1;
 
     public PipeVisionRenderPass()
     {

@@ -36,6 +36,9 @@ public static class PropLogic {
 			case (PropPrototypeId.Consolidator):
 				prop->data.itemMaker.maxStored = prop->getUpgraded(0) ? 300 : 100;
 				break;
+			case (PropPrototypeId.VendingMachine):
+				prop->data.itemMaker.maxInput = 100;
+				break;
 		}
 	}
 	public static unsafe void update(World world){

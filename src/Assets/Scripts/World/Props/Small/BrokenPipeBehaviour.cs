@@ -12,7 +12,7 @@ public class BrokenPipeBehaviour : PropBehaviour
     public override unsafe void resetVisualisation(bool isNewlyCreated)
     {
         base.resetVisualisation(isNewlyCreated);
-        Prop* otherProp = SystemHolder.instance.world.tryGet(propHandle, PropPrototypeId.JunkPile);
+        Prop* otherProp = SystemHolder.instance.world.tryGet(propHandle, PropPrototypeId.BrokenPipe);
         for (int i = 0; i < pipeObjects.Length; i++)
         {
             pipeObjects[i].SetActive(otherProp->data.junk.meshIndex == i);

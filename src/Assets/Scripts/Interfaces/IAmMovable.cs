@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IAmMovable
+{
+    PropHandle GetHandle();
+    GameObject GetGameObject();
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public interface IDisintegrate
+{
+    void Disintegrate(InteractionMode interactionMode);
+    bool CanBeDisintegrated(InteractionMode interactionMode);
+    InventoryItemPrototypeId GetCost(InteractionMode interactionMode);
+    GameObject GetGameObject();
+}

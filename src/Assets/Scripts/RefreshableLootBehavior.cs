@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>A loot rack: what it gives is set in the editor and copied into the prop when the game starts; its output slot shows what is stocked.</summary>
+public abstract class RefreshableLootBehavior : PropBehaviour
+{
+    public InventoryItemPrototypeId editorOnly_givenItem = InventoryItemPrototypeId.Obtainium;
+    public int editorOnly_maxAmount = 3;
+    public int editorOnly_amountPerPull = 1;
+    public StackOutputSlot outputSlot;
+
+    protected RefreshableLootBehavior(PropPrototypeId id) : base(id)
+    {
+    }
+
+    public override unsafe void resetVisualisation(bool isNewlyCreated)
+    {
+        base.resetVisualisation(isNewlyCreated);
+        if (outputSlot != null)
+        {
+            outputSlot.SetSlotMaxSize(propHandle.p->data.refreshable.maxAmount);
+        }
+    }
+
+    public override unsafe void updateVisualisation()
+    {
+        base.updateVisualisation();
+        if (outputSlot != null)
+        {
+            outputSlot.SetAmount(propHandle.p->data.refreshable.storedAmount);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class FluidPrototype
+{
+    public Vector3 color;
+}

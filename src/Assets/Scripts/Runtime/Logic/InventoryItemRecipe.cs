@@ -1,0 +1,5 @@
+public class InventoryItemRecipe
+{
+    public int cost;
+    public ResearchId requiredResearch;
+}

@@ -1,0 +1,5 @@
+/// <summary>The player's settings.</summary>
+public class Settings
+{
+    public string lastServerAddress = "127.0.0.1";
+}

@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>A machine that crafts in slots (the Fabricator): its slots and recipe button queue the player's actions.</summary>
+public abstract class SlotCrafterBehavior : PropBehaviour, TooltipProvider
+{
+    protected SlotCrafterBehavior(PropPrototypeId id) : base(id)
+    {
+    }
+
+    private unsafe SlotCrafterData data => propHandle.p->data.slotCrafter;
+
+    private List<InventoryItemPrototypeId> unlockedRecipes()
+    {
+        var world = SystemHolder.instance.world;
+        return Constants.fabricatorRecipes.Keys
+            .Where(key => world.data.researchData.getUnlocked(InventoryItemPrototypes.instance[Constants.fabricatorRecipes[key].outputId].recipe.requiredResearch))
+            .ToList();
+    }
+
+    /// <summary>Whether another recipe than the current one can be chosen.</summary>
+    public bool AnyRecipeAvailable()
+    {
+        return unlockedRecipes().Any(key => key != data.recipe);
+    }
+
+    public void NextRecipe()
+    {
+        var keys = Constants.fabricatorRecipes.Keys.ToList();
+        var unlocked = unlockedRecipes();
+        for (int i = 1; i <= keys.Count; i++)
+        {
+            var key = keys[(keys.IndexOf(data.recipe) + i) % keys.Count];
+            if (unlocked.Contains(key))
+            {
+                SystemHolder.instance.inputActionManager.add(new SetSlotCrafterRecipeData { prop = new PropNetworkIdentifier(this), recipe = key });
+                return;
+            }
+        }
+    }
+
+    public void InteractWithSlot(int slotIndex)
+    {
+        if (data.getOutput(slotIndex))
+        {
+            SystemHolder.instance.inputActionManager.add(new CollectSlotCrafterOutputData { prop = new PropNetworkIdentifier(this), slotIndex = slotIndex });
+            return;
+        }
+        SystemHolder.instance.inputActionManager.add(new SetSlotCrafterInputData { prop = new PropNetworkIdentifier(this), slotIndex = slotIndex, value = !data.getInput(slotIndex) });
+    }
+
+    /// <summary>Puts the input into every empty slot.</summary>
+    public void SuperInteraction()
+    {
+        for (int slot = 0; slot < data.slotCount; slot++)
+        {
+            if (!data.getInput(slot) && !data.getOutput(slot))
+            {
+                SystemHolder.instance.inputActionManager.add(new SetSlotCrafterInputData { prop = new PropNetworkIdentifier(this), slotIndex = slot, value = true });
+            }
+        }
+    }
+}

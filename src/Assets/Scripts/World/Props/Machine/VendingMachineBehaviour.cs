@@ -1,0 +1,4 @@
+public class VendingMachineBehaviour : PropBehaviour
+{
+    public VendingMachineBehaviour() : base(PropPrototypeId.VendingMachine) { }
+}

@@ -1,0 +1,4 @@
+public class SourceFluxBehaviour : MultiSourceBehaviour
+{
+    public SourceFluxBehaviour() : base(PropPrototypeId.SourceFlux) { }
+}

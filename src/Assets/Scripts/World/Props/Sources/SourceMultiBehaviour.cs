@@ -1,0 +1,4 @@
+public class SourceMultiBehaviour : MultiSourceBehaviour
+{
+    public SourceMultiBehaviour() : base(PropPrototypeId.SourceMulti) { }
+}

@@ -1,0 +1,4 @@
+public class SourceMultiOperationsBehaviour : MultiSourceBehaviour
+{
+    public SourceMultiOperationsBehaviour() : base(PropPrototypeId.SourceMultiOperations) { }
+}

@@ -1,0 +1,4 @@
+public class SourceSmallBehaviour : MultiSourceBehaviour
+{
+    public SourceSmallBehaviour() : base(PropPrototypeId.SourceSmall) { }
+}

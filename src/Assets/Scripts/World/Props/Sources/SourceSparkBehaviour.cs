@@ -1,0 +1,4 @@
+public class SourceSparkBehaviour : MultiSourceBehaviour
+{
+    public SourceSparkBehaviour() : base(PropPrototypeId.SourceSpark) { }
+}

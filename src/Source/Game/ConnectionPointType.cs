@@ -1,0 +1,8 @@
+public enum ConnectionPointType
+{
+    Input,
+    Output,
+    IntermediateConnection,
+    Reserved0,
+    Reserved1,
+}

@@ -1,0 +1,8 @@
+/// <summary>Clockwise, so that (Direction)((k + rotationIndex) % 4) turns with a chunk's rotation.</summary>
+public enum Direction
+{
+    Up,
+    Right,
+    Down,
+    Left
+}

@@ -1,0 +1,5 @@
+public struct DoorData
+{
+    public ResearchId accessLevel;
+    public int sectorIndex;
+}

@@ -1,0 +1,7 @@
+public enum FluidPrototypeId : byte
+{
+    None = 0,
+    Disabled,
+    Spark,
+    Matter,
+}

@@ -1,0 +1,5 @@
+public class BuyMachineData
+{
+    public PropNetworkIdentifier machineMaker;
+    public PropPrototypeId machineToBuy;
+}

@@ -1,0 +1,4 @@
+public class CollectMakerOutputData
+{
+    public PropNetworkIdentifier prop;
+}

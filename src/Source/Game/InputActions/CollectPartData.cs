@@ -1,0 +1,5 @@
+public class CollectPartData
+{
+    public PropNetworkIdentifier prop;
+    public int partIndex;
+}

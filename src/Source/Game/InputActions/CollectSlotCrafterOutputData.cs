@@ -1,0 +1,5 @@
+public class CollectSlotCrafterOutputData
+{
+    public PropNetworkIdentifier prop;
+    public int slotIndex;
+}

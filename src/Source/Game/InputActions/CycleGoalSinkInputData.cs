@@ -1,0 +1,4 @@
+public class CycleGoalSinkInputData
+{
+    public PropNetworkIdentifier goalSink;
+}

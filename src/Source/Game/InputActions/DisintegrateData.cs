@@ -1,0 +1,4 @@
+public class DisintegrateData
+{
+    public PropNetworkIdentifier prop;
+}

@@ -1,0 +1,4 @@
+public class InsertMakerInputData
+{
+    public PropNetworkIdentifier prop;
+}

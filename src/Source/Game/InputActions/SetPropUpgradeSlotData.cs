@@ -1,0 +1,6 @@
+public class SetPropUpgradeSlotData
+{
+    public PropNetworkIdentifier prop;
+    public int index;
+    public bool upgraded;
+}

@@ -1,0 +1,6 @@
+public class SetSlotCrafterInputData
+{
+    public PropNetworkIdentifier prop;
+    public int slotIndex;
+    public bool value;
+}

@@ -1,0 +1,5 @@
+public class SetSlotCrafterRecipeData
+{
+    public PropNetworkIdentifier prop;
+    public InventoryItemPrototypeId recipe;
+}

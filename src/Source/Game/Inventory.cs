@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+/// <summary>The player's shared item counts.</summary>
+public class Inventory
+{
+    readonly Dictionary<InventoryItemPrototypeId, int> counts = new Dictionary<InventoryItemPrototypeId, int>();
+
+    public int getCount(InventoryItemPrototypeId id) => counts.TryGetValue(id, out int count) ? count : 0;
+
+    public void adjustCount(InventoryItemPrototypeId id, int delta)
+    {
+        counts[id] = getCount(id) + delta;
+    }
+}

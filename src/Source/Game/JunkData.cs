@@ -1,0 +1,6 @@
+public struct JunkData
+{
+    public InventoryItemPrototypeId neededItem;
+    public InventoryItemPrototypeId givenItem;
+    public int meshIndex;
+}

@@ -1,0 +1,5 @@
+public struct PlatformData
+{
+    public PropHandle next;
+    public PropHandle previous;
+}

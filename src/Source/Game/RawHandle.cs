@@ -1,0 +1,12 @@
+using System;
+
+/// <summary>The payload of every handle: slot number (1-based, 0 = Null) and the slot's generation when the handle was made.</summary>
+public struct RawHandle : IEquatable<RawHandle>
+{
+    public int v;
+    public uint generation;
+
+    public bool Equals(RawHandle other) => v == other.v && generation == other.generation;
+    public override bool Equals(object obj) => obj is RawHandle other && Equals(other);
+    public override int GetHashCode() => HashCode.Combine(v, generation);
+}

@@ -1,0 +1,10 @@
+/// <summary>A loot rack that restocks over time; upgrade slot 0 of the prop is its "opened" flag.</summary>
+public struct RefreshableData
+{
+    public int storedAmount;
+    public int maxAmount;
+    public int amountPerPull;
+    public InventoryItemPrototypeId givenItem;
+    public ulong nextRefreshTick;
+    public ulong lastOpened;
+}

@@ -1,0 +1,6 @@
+public enum ResearchId
+{
+    Base,
+    Pipes,
+    FixFoamHarvesting,
+}
