@@ -102,6 +102,7 @@ public unsafe class PropSyncer
 
         foreach (var live in liveObjects.Where(live => world.tryGet(live.Key) == null).ToList())
         {
+            live.Value.gameObject.SetActive(false);
             Object.Destroy(live.Value.gameObject);
             liveObjects.Remove(live.Key);
         }

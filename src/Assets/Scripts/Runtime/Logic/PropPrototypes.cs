@@ -6,10 +6,10 @@ using P = PropPrototypeId;
 
 public class PropPrototypes
 {
+    static readonly NodePrototype[] noNodes = new NodePrototype[0];
     public static readonly PropPrototypes instance = new PropPrototypes();
 
     readonly Dictionary<PropPrototypeId, PropPrototype> prototypes = new Dictionary<PropPrototypeId, PropPrototype>();
-    static readonly NodePrototype[] noNodes = new NodePrototype[0];
 
     PropPrototypes()
     {
@@ -32,7 +32,7 @@ public class PropPrototypes
         add(P.Fabricator, "Fabricator", "Crafts items in its slots while its fluid flows.", 50, nodes(node(input(FluidPrototypeId.None))));
         add(P.Consolidator, "Consolidator", "Each fed port speeds up making Obtainium.", 50, nodes(node(input(Matter)), node(input(Matter)), node(input(Matter)), node(input(Matter))), Socket);
         add(P.EndGoalSink, "End Goal Sink", "Feeds the nearest goal.", 30, nodes(node(input(Matter))), Socket, Socket);
-        add(P.ResearchNode, "Research Node", "Unlocks its research while slotted and fed.", 0, nodes(node(input(Matter), input(Spark))), GreenSlate);
+        add(P.ResearchNode, "Research Node", "Unlocks its research while slotted and fed.", 0, nodes(node(input(Matter), output(Spark))), GreenSlate);
         add(P.PipePuzzle, "Pipe Puzzle", null, 0, nodes(node(input(Matter))));
         add(P.IntermediatePipeSphere, "Pipe Joint", null, 2, nodes(node(pipe(), pipe())));
         add(P.PipePassThrough, "Pipe Pass-Through", null, 0, nodes(node(pipe(), pipe())));
