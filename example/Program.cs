@@ -36,7 +36,7 @@ public static class Program
         {
             if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#")) continue;
             Console.WriteLine("> " + line.Trim());
-            try { run(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries)); }
+            try { run(line); }
             catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException) { Console.WriteLine("? " + e.Message); }
         }
         Console.WriteLine(StandIn.quitRequested ? "The game quit." : "End of input.");
@@ -49,8 +49,10 @@ public static class Program
 
     static float f(string s) => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
 
-    static void run(string[] c)
+    /// <summary>Runs one command line.</summary>
+    public static void run(string line)
     {
+        string[] c = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         var player = SystemHolder.instance?.playerObject;
         switch (c[0])
         {
