@@ -491,7 +491,7 @@ public static class PropLogic {
 			case(PropPrototypeId.OxyRack):
 			case(PropPrototypeId.LootablePanel):
 			case(PropPrototypeId.CanisterRack):
-				for(int i = 0; i < prop->data.refreshable.storedAmount; i++) tryCollectItems(world, prop);
+				while(prop->data.refreshable.storedAmount > 0) tryCollectItems(world, prop);
 				world.data.inventory.adjustCount(InventoryItemPrototypeId.Obtainium, 30);
 				Prop* sourceSmall = world.get(world.props.allocate());
 	            sourceSmall->prototypeId = PropPrototypeId.SourceSmall;

@@ -1,0 +1,222 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Play;
+using Item = InventoryItemPrototypeId;
+
+/// <summary>Every player action, played on the example's level as a player would: aim, read the prompt, click; the next tick applies it.</summary>
+public unsafe class ActionTests
+{
+    public ActionTests() => NewGame();
+
+    [Fact]
+    public void NewGameAdoptsTheSceneAndRunsTheNetwork()
+    {
+        Assert.True(world.get(Prop(PropPrototypeId.Reducer)->getNode())->satisfied);
+        Assert.Equal(6, world.directedConnections.Count);
+        foreach (var behaviour in Object.FindObjectsByType<PropBehaviour>(FindObjectsSortMode.None))
+            Assert.Equal(behaviour.PropPrototypeId, behaviour.propHandle.p->prototypeId);
+        var flux = Prop(PropPrototypeId.SourceFlux);
+        Assert.NotNull(SystemHolder.instance.syncer.propSyncer.tryGet(flux->getHandleToSelf()));
+        Assert.Empty(StandIn.errors);
+    }
+
+    [Fact]
+    public void TakeACollectable()
+    {
+        AimAt(6, 0.5f, 5);
+        Assert.Equal("Take Green Slate", Ui("prompt"));
+        Run("click");
+        Assert.Equal(2 * InventoryItemPrototypes.instance[Item.GreenSlate].stackMod, Count(Item.GreenSlate));
+        Assert.True(Prop(PropPrototypeId.CollectableGreenSlate) == null);
+        Assert.Null(Find<CollectableGreenSlateBehavior>());
+    }
+
+    [Fact]
+    public void TakeFromALootRackAndAConsolidator()
+    {
+        AimAt(9, 0.5f, 4.3f);
+        Assert.Equal("Take Obtainium x1", Ui("prompt"));
+        Run("click");
+        Assert.Equal(1, Count(Item.Obtainium));
+        Assert.Equal(2, Prop(PropPrototypeId.OverheadLocker)->data.refreshable.storedAmount);
+        Run("frames 1");
+        Assert.Equal(2, Find<OverheadLockerBehavior>().outputSlot.amount);
+
+        int stored = Prop(PropPrototypeId.Consolidator)->data.itemMaker.storedCount;
+        Assert.True(stored > 0);
+        Run("frames 12"); // the output slot shows what is stored every 12th frame
+        AimAt(12, 0.5f, 4.3f);
+        Run("click");
+        Assert.Equal(1 + stored, Count(Item.Obtainium));
+        Assert.Equal(0, Prop(PropPrototypeId.Consolidator)->data.itemMaker.storedCount);
+    }
+
+    [Fact]
+    public void DisassembleACollectableAndRemoveASourcePart()
+    {
+        AimAt(14.8f, 0.5f, 4.3f);
+        Assert.Equal("Disassemble Rifle Rifle", Ui("prompt"));
+        Run("click", "frames 1");
+        Assert.Equal(2, Count(Item.Struct));
+        Assert.True(Prop(PropPrototypeId.CollectableRifle)->data.multiPart.getCollected(0));
+        Assert.False(Find<CollectableRifleBehaviour>().parts[0].gameObject.activeSelf);
+
+        AimAt(0, 0.5f, 4.3f);
+        Assert.Equal("Need 1x DisintegratorCharge", Ui("error"));
+        Run("click");
+        Assert.False(Prop(PropPrototypeId.SourceSmall)->data.multiPart.getCollected(0));
+        world.data.inventory.adjustCount(Item.DisintegratorCharge, 1);
+        Run("click", "frames 1");
+        Assert.Equal(20, Count(Item.Obtainium));
+        Assert.Equal(0, Count(Item.DisintegratorCharge));
+        Assert.False(Find<SourceSmallBehaviour>().parts[0].gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void FillASocketHackADoorAndSocketASource()
+    {
+        world.data.inventory.adjustCount(Item.Socket, 2);
+        AimAt(17.7f, 0.5f, 4.3f);
+        Assert.Equal("Put Socket", Ui("prompt"));
+        Run("click");
+        Assert.True(Prop(PropPrototypeId.EndGoalSink)->getUpgraded(0));
+        Run("click");
+        Assert.False(Prop(PropPrototypeId.EndGoalSink)->getUpgraded(0));
+        Assert.Equal(2, Count(Item.Socket));
+
+        AimAt(21, 0.5f, 5);
+        Assert.Equal("Hack", Ui("prompt"));
+        Run("click");
+        Assert.True(Prop(PropPrototypeId.DoorHatch)->getUpgraded(0));
+        AimAt(21, 0.5f, 9);
+        Assert.Equal("Requires 1x Hack Spike", Ui("error"));
+
+        AimAt(24, 0.5f, 4.3f);
+        Assert.Equal("Add Socket", Ui("prompt"));
+        Run("click", "frames 1");
+        Assert.True(Prop(PropPrototypeId.SourceSpark)->getUpgraded(0));
+        Assert.Equal(1, Count(Item.Socket));
+        Assert.True(world.get(Prop(PropPrototypeId.Fabricator)->getNode())->satisfied);
+    }
+
+    [Fact]
+    public void CraftAMachineBuyAnItemAndInsertObtainium()
+    {
+        world.data.inventory.adjustCount(Item.Obtainium, 100);
+        AimAt(26.6f, 0.9f, 4.3f);
+        Assert.Equal("Craft Reducer", Ui("prompt"));
+        Run("click");
+        var made = Prop(PropPrototypeId.Reducer, 1);
+        Assert.Equal(new Vec3f(27, 0, 5), made->position);
+        Assert.Equal(60, Count(Item.Obtainium));
+        Assert.Equal(new Vector3(27, 0, 5), SystemHolder.instance.syncer.propSyncer.tryGet(made->getHandleToSelf()).transform.position);
+        Run("frames 12");
+        Assert.Equal("Machine Maker not charged", Ui("prompt"));
+
+        AimAt(29.7f, 0.9f, 4.3f);
+        Run("click");
+        Assert.Equal(1, Count(Item.HackSpike));
+        Assert.Equal(40, Count(Item.Obtainium));
+        AimAt(30.3f, 0.5f, 4.3f);
+        Assert.Equal("Insert Obtainium x40", Ui("prompt"));
+        Run("click");
+        Assert.Equal(40, Prop(PropPrototypeId.VendingMachine)->data.itemMaker.inputCount);
+        Assert.Equal(0, Count(Item.Obtainium));
+    }
+
+    [Fact]
+    public void UseAFabricator()
+    {
+        Prop(PropPrototypeId.SourceSpark)->setUpgraded(0, true);
+        world.data.dirty = true;
+        world.data.inventory.adjustCount(Item.Component, 4);
+        AimAt(23.7f, 0.5f, 8.3f);
+        Assert.Equal("Put 2x Component", Ui("prompt"));
+        Run("click");
+        Assert.True(Prop(PropPrototypeId.Fabricator)->data.slotCrafter.getInput(0));
+        Run("frames 1");
+        Assert.True(Find<SlotCrafterSlot>().transform.Find("Input").gameObject.activeSelf);
+        Run("frames 610");
+        Assert.Equal("Take 1x HackSpike", Ui("prompt"));
+        Run("click");
+        Assert.Equal(1, Count(Item.HackSpike));
+
+        world.data.inventory.adjustCount(Item.Component, 2);
+        StandIn.SetKey(KeyCode.LeftControl, true);
+        Run("click");
+        StandIn.SetKey(KeyCode.LeftControl, false);
+        Assert.True(Prop(PropPrototypeId.Fabricator)->data.slotCrafter.getInput(0) && Prop(PropPrototypeId.Fabricator)->data.slotCrafter.getInput(1));
+        Assert.False(Prop(PropPrototypeId.Fabricator)->data.slotCrafter.getInput(2));
+
+        // The only other recipe needs research: the button does nothing until it is done.
+        AimAt(24, 0.9f, 8.3f);
+        Run("click");
+        Assert.Equal(Item.HackSpike, Prop(PropPrototypeId.Fabricator)->data.slotCrafter.recipe);
+        world.data.goalData.debugTechCheat = true;
+        Prop(PropPrototypeId.ResearchNode)->data.researchNode.researchId = ResearchId.Pipes;
+        Run("frames 1", "click");
+        Assert.Equal(Item.Socket, Prop(PropPrototypeId.Fabricator)->data.slotCrafter.recipe);
+        Assert.Equal(4, Count(Item.Component)); // the inputs come back when the recipe changes
+    }
+
+    [Fact]
+    public void DisintegrateJunkAnOpenableALampAndConvertARack()
+    {
+        Run("press Alpha2");
+        AimAt(33, 0.5f, 5);
+        Assert.Equal("Disintegrate", Ui("prompt"));
+        Run("click");
+        Assert.Equal(1, Count(Item.Struct));
+        Assert.True(Prop(PropPrototypeId.JunkObject) == null);
+
+        AimAt(36, 0.5f, 5);
+        Assert.Equal("Need 1x Disintegrator Charge", Ui("error"));
+        world.data.inventory.adjustCount(Item.DisintegratorCharge, 1);
+        Run("click");
+        Assert.True(Prop(PropPrototypeId.Locker) != null);
+        AimAt(39, 0.5f, 5);
+        Run("click");
+        Assert.True(Prop(PropPrototypeId.PlaceableLamp) != null);
+        Assert.Equal(1, Count(Item.DisintegratorCharge));
+
+        Run("press Alpha1");
+        world.data.inventory.adjustCount(Item.GreenSlate, 1);
+        AimAt(42, 0.5f, 8.3f);
+        Run("click");
+        AimAt(42.3f, 0.5f, 4.3f);
+        Assert.Equal("Convert", Ui("prompt"));
+        Run("click");
+        Assert.True(Prop(PropPrototypeId.ToolRack) == null);
+        Assert.Contains(Enumerable.Range(0, 5), i => Prop(PropPrototypeId.SourceSmall, i)->position == new Vec3f(42, 0, 5));
+        Assert.Equal(30 + 3, Count(Item.Obtainium));
+    }
+
+    [Fact]
+    public void CycleAGoalSinkAndClimbALadder()
+    {
+        AimAt(18.3f, 0.5f, 4.3f);
+        Run("click");
+        Assert.Equal(FluidPrototypeId.Spark, world.get(world.get(Prop(PropPrototypeId.EndGoalSink)->getNode())->getConnectionPoint(0))->staticItemType);
+        Run("click");
+        Assert.Equal(FluidPrototypeId.Matter, world.get(world.get(Prop(PropPrototypeId.EndGoalSink)->getNode())->getConnectionPoint(0))->staticItemType);
+
+        AimAt(45, 0.5f, 5);
+        Assert.Equal("Climb Down", Ui("prompt"));
+        Run("click");
+        Assert.Equal(new Vector3(45, 6, 5), SystemHolder.instance.playerObject.transform.position);
+    }
+
+    [Fact]
+    public void PipesNearThePlayerArePooled()
+    {
+        var pipes = Object.FindObjectsByType<PipeBody>(FindObjectsSortMode.None);
+        Assert.Equal(world.directedConnections.Count, pipes.Length);
+        Assert.Equal(world.directedConnections.ToHashSet(), pipes.Select(p => p.connection).ToHashSet());
+        Run("goto 500 0 500", "frames 1");
+        Assert.Empty(Object.FindObjectsByType<PipeBody>(FindObjectsSortMode.None));
+        Run("goto 0 0 0", "frames 1");
+        var again = Object.FindObjectsByType<PipeBody>(FindObjectsSortMode.None);
+        Assert.Equal(pipes.ToHashSet(), again.ToHashSet());
+    }
+}
