@@ -124,6 +124,8 @@ public static class Scenes
         { PropPrototypeId.VendingMachine, typeof(VendingMachineBehaviour) }, { PropPrototypeId.Fabricator, typeof(TransmuterBehavior) },
         { PropPrototypeId.JunkObject, typeof(JunkObjectBehavior) }, { PropPrototypeId.Locker, typeof(LockerBehavior) },
         { PropPrototypeId.ToolRack, typeof(ToolRackBehavior) }, { PropPrototypeId.ResearchNode, typeof(ResearchNodeBehaviour) },
+        { PropPrototypeId.PipePuzzle, typeof(PipePuzzleBehaviour) }, { PropPrototypeId.BrokenPipe, typeof(BrokenPipeBehaviour) },
+        { PropPrototypeId.CollectableGeneric, typeof(CollectableGenericItemBehavior) }, { PropPrototypeId.Platform, typeof(PlatformBehaviour) },
     };
 
     /// <summary>A prop of the given prototype with the parts and indicators its behaviour reads.</summary>
@@ -200,6 +202,23 @@ public static class Scenes
                 junk.meshes = new[] { new Mesh { name = "junk0" }, new Mesh { name = "junk1" } };
                 junk.editorOnly_meshIndex = 1;
                 junk.editorOnly_givenItem = InventoryItemPrototypeId.Struct;
+                break;
+            case PipePuzzleBehaviour puzzle:
+                puzzle.indicatorTransform = child(go, "Indicators").transform;
+                indicator(puzzle.indicatorTransform.gameObject, "Left");
+                indicator(puzzle.indicatorTransform.gameObject, "Right");
+                break;
+            case BrokenPipeBehaviour brokenPipe:
+                brokenPipe.pipeObjects = new[] { child(go, "Pipe0"), child(go, "Pipe1") };
+                brokenPipe.meshIndex = 1;
+                break;
+            case CollectableGenericItemBehavior generic:
+                generic.editorOnly_givenItem = InventoryItemPrototypeId.PowerCell;
+                foreach (var look in new[] { "Default", "PowerCell", "Struct" }) child(go, look).SetActive(look == "Default");
+                break;
+            case PlatformBehaviour platform:
+                platform.strip = child(go, "Strip");
+                platform.landing = child(go, "Landing");
                 break;
             case ResearchNodeBehaviour research:
                 research.editorOnly_researchId = ResearchId.FixFoamHarvesting;
@@ -309,6 +328,13 @@ public static class Scenes
         at(PropPrototypeId.ToolRack, 42);
         var research = at(PropPrototypeId.ResearchNode, 42, 9);
         pipe(dynamic, point(at(PropPrototypeId.SourceSmall, 42, 12), 0, 0), point(research, 0, 0));
+
+        var puzzle = at(PropPrototypeId.PipePuzzle, 6, 9);
+        pipe(dynamic, point(at(PropPrototypeId.SourceSmall, 6, 12), 0, 0), point(puzzle, 0, 0));
+        at(PropPrototypeId.BrokenPipe, 54);
+        at(PropPrototypeId.CollectableGeneric, 57);
+        at(PropPrototypeId.Platform, 60);
+        buildProp(dynamic, PropPrototypeId.Platform, new Vector3(63, 1, 8));
 
         var ladder = child(fixedParts, "Ladder", new Vector3(45, 0.5f, 5));
         box(ladder, 0.5f);

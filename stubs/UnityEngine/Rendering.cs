@@ -47,7 +47,7 @@ namespace UnityEngine.Rendering
     public class RasterCommandBuffer
     {
         public readonly RTHandle target;
-        /// <summary>The procedural draws asked of this buffer: material and its arguments buffer.</summary>
+        /// <summary>The procedural draws asked of this buffer: material and its arguments buffer; `recorded` holds this frame's buffers.</summary>
         public readonly List<(Material material, GraphicsBuffer args)> draws = new List<(Material, GraphicsBuffer)>();
         public static readonly List<RasterCommandBuffer> recorded = new List<RasterCommandBuffer>();
         public RasterCommandBuffer(RTHandle target) { this.target = target; recorded.Add(this); }

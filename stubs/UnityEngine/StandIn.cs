@@ -72,6 +72,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in live()) if (isLive(b) && b.started) call(b, "FixedUpdate");
             foreach (MonoBehaviour b in live()) if (isLive(b) && b.started) call(b, "Update");
             foreach (AudioSource source in find<AudioSource>(false)) source.advance(Time.deltaTime);
+            RasterCommandBuffer.recorded.Clear();
             foreach (Camera camera in find<Camera>(false).ToList()) render(camera);
 
             foreach (Object o in toDestroy.ToList()) destroyNow(o);

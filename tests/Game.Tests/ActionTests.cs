@@ -5,20 +5,21 @@ using static Play;
 using Item = InventoryItemPrototypeId;
 
 /// <summary>Every player action, played on the example's level as a player would: aim, read the prompt, click; the next tick applies it.</summary>
-public unsafe class ActionTests
+public unsafe class ActionTests : System.IDisposable
 {
     public ActionTests() => NewGame();
+
+    public void Dispose() => Assert.Empty(StandIn.errors);
 
     [Fact]
     public void NewGameAdoptsTheSceneAndRunsTheNetwork()
     {
         Assert.True(world.get(Prop(PropPrototypeId.Reducer)->getNode())->satisfied);
-        Assert.Equal(6, world.directedConnections.Count);
+        Assert.Equal(7, world.directedConnections.Count);
         foreach (var behaviour in Object.FindObjectsByType<PropBehaviour>(FindObjectsSortMode.None))
             Assert.Equal(behaviour.PropPrototypeId, behaviour.propHandle.p->prototypeId);
         var flux = Prop(PropPrototypeId.SourceFlux);
         Assert.NotNull(SystemHolder.instance.syncer.propSyncer.tryGet(flux->getHandleToSelf()));
-        Assert.Empty(StandIn.errors);
     }
 
     [Fact]
