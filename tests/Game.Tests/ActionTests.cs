@@ -172,8 +172,11 @@ public unsafe class ActionTests : System.IDisposable
         Assert.True(Prop(PropPrototypeId.JunkObject) == null);
 
         AimAt(36, 0.5f, 5);
+        Assert.Equal("Disintegrate (1x Disintegrator Charge)", Ui("prompt"));
         Assert.Equal("Need 1x Disintegrator Charge", Ui("error"));
         world.data.inventory.adjustCount(Item.DisintegratorCharge, 1);
+        Run("frames 1");
+        Assert.Equal("", Ui("error"));
         Run("click");
         Assert.True(Prop(PropPrototypeId.Locker) != null);
         AimAt(39, 0.5f, 5);
