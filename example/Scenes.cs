@@ -156,6 +156,10 @@ public static class Scenes
             case EndGoalSinkBehaviour sink:
                 var socket = part<ItemSocket>(sink, "Upgrade Socket", -0.3f);
                 socket.filledIndicator = indicator(socket.gameObject, "Filled");
+                socket.couldPutIndicator = indicator(socket.gameObject, "Could Put");
+                socket.highlightGO = child(socket.gameObject, "Highlight");
+                indicator(socket.highlightGO, "Highlight Light");
+                socket.highlightGO.SetActive(false);
                 part<CycleRecipeButton>(sink, "Cycle Button", 0.3f);
                 break;
             case PlaceableLampBehavior lamp:
@@ -179,7 +183,7 @@ public static class Scenes
                 door._editorOnlySectorIndex = 1;
                 break;
             case MachineMakerBehaviour maker:
-                maker.recipeButtons = new[] { InventoryItemPrototypeId.Reducer, InventoryItemPrototypeId.Refinery, InventoryItemPrototypeId.Consolidator }
+                maker.recipeButtons = new[] { InventoryItemPrototypeId.Reducer, InventoryItemPrototypeId.Refinery, InventoryItemPrototypeId.Loom }
                     .Select((item, i) => recipeButton(maker, item, i * 0.4f - 0.4f)).ToArray();
                 break;
             case VendingMachineBehaviour vending:
