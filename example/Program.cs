@@ -18,7 +18,7 @@ public static class Program
   mouse DX DY         move the mouse for one frame
   lookat X Y Z        move the mouse so that the player looks at a point
   goto X Y Z          move the player to a point
-  ui NAME             click the UI element named NAME
+  ui NAME             click the UI element named NAME (or showing NAME)
   type NAME TEXT      type TEXT into the text field named NAME
   show                print what the player sees: the UI's texts
   state               print the world: inventory, research and props
@@ -102,7 +102,8 @@ public static class Program
     }
 
     static T element<T>(string name) where T : VisualElement =>
-        Object.FindObjectsByType<UIDocument>(FindObjectsSortMode.None).Select(d => d.rootVisualElement.Q<T>(name)).FirstOrDefault(e => e != null)
+        Object.FindObjectsByType<UIDocument>(FindObjectsSortMode.None).SelectMany(d => d.rootVisualElement.Query<T>().ToList())
+            .FirstOrDefault(e => e.name == name || (e as TextElement)?.text == name)
         ?? throw new ArgumentException("no UI element named " + name);
 
     static void show()

@@ -249,6 +249,7 @@ public static class Scenes
     static void pipe(GameObject parent, ConnectionPointBody start, ConnectionPointBody end)
     {
         var go = child(parent, "Pipe");
+        go.transform.position = (start.transform.position + end.transform.position) * 0.5f;
         go.AddComponent<SphereCollider>().radius = 0.25f;
         var midpoint = go.AddComponent<PlaceablePipeMidpoint>();
         midpoint.start = start;
