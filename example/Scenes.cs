@@ -188,7 +188,9 @@ public static class Scenes
                 break;
             case VendingMachineBehaviour vending:
                 recipeButton(vending, InventoryItemPrototypeId.HackSpike, -0.3f);
-                part<StackInputSlot>(vending, "Obtainium Input", 0.3f);
+                vending.inputSlot = part<StackInputSlot>(vending, "Obtainium Input", 0.3f);
+                stepIndicator(vending.inputSlot.gameObject, 10);
+                stepIndicator(vending.inputSlot.gameObject, 100);
                 break;
             case TransmuterBehavior fabricator:
                 go.AddComponent<Animator>();

@@ -123,5 +123,12 @@ public unsafe class VisualTests : System.IDisposable
         Prop(PropPrototypeId.OverheadLocker)->data.refreshable.storedAmount = 1;
         Run("frames 1");
         Assert.Equal(new[] { true, false, false }, Enumerable.Range(0, 3).Select(i => slot.itemAmountIndicator.transform.GetChild(i).gameObject.activeSelf));
+
+        var input = Find<VendingMachineBehaviour>().inputSlot;
+        Assert.Equal("100", input.itemAmountIndicator.name);
+        Assert.False(input.transform.Find("10").gameObject.activeSelf);
+        Prop(PropPrototypeId.VendingMachine)->data.itemMaker.inputCount = 40;
+        Run("frames 1");
+        Assert.Equal(40, input.itemAmountIndicator.step);
     }
 }
