@@ -12,7 +12,7 @@ public static class Program
 {
     const string help = @"commands:
   frames N            run N frames (60 a second)
-  hold KEY N          hold a key (W A S D V Space LeftControl Alpha0..Alpha9) for N frames
+  hold KEY N          hold a key (W A S D V LeftControl Alpha0..Alpha9) for N frames
   press KEY           press a key for one frame
   click               press the primary mouse button for one frame
   mouse DX DY         move the mouse for one frame
