@@ -11,6 +11,12 @@ public class FirstPersonController : MonoBehaviour
     private bool menuOpen;
     private float yaw;
     private float pitch;
+    private Transform eyes;
+
+    void Start()
+    {
+        eyes = GetComponentInChildren<Camera>().transform;
+    }
 
     void Update()
     {
@@ -18,7 +24,6 @@ public class FirstPersonController : MonoBehaviour
         {
             return;
         }
-        Transform eyes = GetComponentInChildren<Camera>().transform;
         yaw += Input.GetAxis("Mouse X") * lookSpeed;
         pitch = Mathf.Clamp(pitch - Input.GetAxis("Mouse Y") * lookSpeed, -89f, 89f);
         transform.eulerAngles = new Vector3(0, yaw, 0);
