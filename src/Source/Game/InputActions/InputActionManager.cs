@@ -24,57 +24,80 @@ public unsafe class InputActionManager
     {
         switch (action)
         {
-            case DisintegrateData a when a.prop.resolve(world) != null:
-                if (PropLogic.tryDisintegrateJunk(world, a.prop.resolve(world))) removeProp(world, a.prop.resolve(world));
-                break;
-            case CollectPartData a when a.prop.resolve(world) != null:
-                PropLogic.tryCollectPart(world, a.prop.resolve(world), a.partIndex);
-                break;
-            case SetPropUpgradeSlotData a when a.prop.resolve(world) != null:
-                PropLogic.trySetUpgradeSlot(world, a.prop.resolve(world), a.index, a.upgraded);
-                break;
-            case BuyMachineData a when a.machineMaker.resolve(world) != null:
-                PropLogic.tryBuyMachine(world, a.machineToBuy, a.machineMaker.resolve(world));
-                break;
             case BuyItemData a:
                 PropLogic.tryBuyItem(world, a.itemToBuy);
+                return;
+            case PlacePropData a:
+                int cost = PropPrototypes.instance[a.prototypeId].craftCost;
+                if (world.data.inventory.getCount(InventoryItemPrototypeId.Obtainium) < cost) return;
+                world.data.inventory.adjustCount(InventoryItemPrototypeId.Obtainium, -cost);
+                var placed = world.get(world.props.allocate());
+                placed->prototypeId = a.prototypeId;
+                placed->position = a.position;
+                placed->eulerRotation = a.eulerRotation;
+                PropLogic.setupProp(world, placed);
+                return;
+        }
+
+        // Every other action is aimed at a prop; it does nothing once the prop has left the world.
+        Prop* prop = action switch
+        {
+            DisintegrateData a => a.prop.resolve(world),
+            CollectPartData a => a.prop.resolve(world),
+            SetPropUpgradeSlotData a => a.prop.resolve(world),
+            BuyMachineData a => a.machineMaker.resolve(world),
+            InsertMakerInputData a => a.prop.resolve(world),
+            CollectMakerOutputData a => a.prop.resolve(world),
+            CollectCollectableData a => a.prop.resolve(world),
+            CycleGoalSinkInputData a => a.goalSink.resolve(world),
+            SetSlotCrafterRecipeData a => a.prop.resolve(world),
+            SetSlotCrafterInputData a => a.prop.resolve(world),
+            CollectSlotCrafterOutputData a => a.prop.resolve(world),
+            _ => null,
+        };
+        if (prop == null)
+        {
+            return;
+        }
+        switch (action)
+        {
+            case DisintegrateData:
+                if (PropLogic.tryDisintegrateJunk(world, prop)) removeProp(world, prop);
                 break;
-            case InsertMakerInputData a when a.prop.resolve(world) != null:
-                var maker = &a.prop.resolve(world)->data.itemMaker;
-                int amount = Math.Min(maker->maxInput - maker->inputCount, world.data.inventory.getCount(InventoryItemPrototypeId.Obtainium));
-                maker->inputCount += amount;
+            case CollectPartData a:
+                PropLogic.tryCollectPart(world, prop, a.partIndex);
+                break;
+            case SetPropUpgradeSlotData a:
+                PropLogic.trySetUpgradeSlot(world, prop, a.index, a.upgraded);
+                break;
+            case BuyMachineData a:
+                PropLogic.tryBuyMachine(world, a.machineToBuy, prop);
+                break;
+            case InsertMakerInputData:
+                int amount = Math.Min(prop->data.itemMaker.maxInput - prop->data.itemMaker.inputCount, world.data.inventory.getCount(InventoryItemPrototypeId.Obtainium));
+                prop->data.itemMaker.inputCount += amount;
                 world.data.inventory.adjustCount(InventoryItemPrototypeId.Obtainium, -amount);
                 break;
-            case CollectMakerOutputData a when a.prop.resolve(world) != null:
-                PropLogic.tryCollectItems(world, a.prop.resolve(world));
+            case CollectMakerOutputData:
+                PropLogic.tryCollectItems(world, prop);
                 break;
-            case CollectCollectableData a when a.prop.resolve(world) != null:
-                PropLogic.CollectCollectable(world, a.prop.resolve(world));
-                removeProp(world, a.prop.resolve(world));
+            case CollectCollectableData:
+                PropLogic.CollectCollectable(world, prop);
+                removeProp(world, prop);
                 break;
-            case CycleGoalSinkInputData a when a.goalSink.resolve(world) != null:
-                var point = world.get(world.get(a.goalSink.resolve(world)->getNode(0))->getConnectionPoint(0));
+            case CycleGoalSinkInputData:
+                var point = world.get(world.get(prop->getNode(0))->getConnectionPoint(0));
                 var fluids = Constants.goalSinkNodeValues.Keys.OrderBy(f => f).ToList();
                 point->setStaticItemType(world, fluids[(fluids.IndexOf(point->staticItemType) + 1) % fluids.Count]);
                 break;
-            case SetSlotCrafterRecipeData a when a.prop.resolve(world) != null:
-                PropLogic.trySetSlotCrafterRecipe(world, a.prop.resolve(world), a.recipe);
+            case SetSlotCrafterRecipeData a:
+                PropLogic.trySetSlotCrafterRecipe(world, prop, a.recipe);
                 break;
-            case SetSlotCrafterInputData a when a.prop.resolve(world) != null:
-                PropLogic.trySetSlotCrafterInput(world, a.prop.resolve(world), a.slotIndex, a.value);
+            case SetSlotCrafterInputData a:
+                PropLogic.trySetSlotCrafterInput(world, prop, a.slotIndex, a.value);
                 break;
-            case CollectSlotCrafterOutputData a when a.prop.resolve(world) != null:
-                PropLogic.tryCollectSlotCrafterOutput(world, a.prop.resolve(world), a.slotIndex);
-                break;
-            case PlacePropData a:
-                int cost = PropPrototypes.instance[a.prototypeId].craftCost;
-                if (world.data.inventory.getCount(InventoryItemPrototypeId.Obtainium) < cost) break;
-                world.data.inventory.adjustCount(InventoryItemPrototypeId.Obtainium, -cost);
-                var prop = world.get(world.props.allocate());
-                prop->prototypeId = a.prototypeId;
-                prop->position = a.position;
-                prop->eulerRotation = a.eulerRotation;
-                PropLogic.setupProp(world, prop);
+            case CollectSlotCrafterOutputData a:
+                PropLogic.tryCollectSlotCrafterOutput(world, prop, a.slotIndex);
                 break;
         }
     }
