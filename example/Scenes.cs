@@ -88,11 +88,11 @@ public static class Scenes
         return part;
     }
 
-    static BaseStepIndicator stepIndicator(GameObject parent, int capacity)
+    static T stepIndicator<T>(GameObject parent, int capacity) where T : BaseStepIndicator
     {
         var go = child(parent, capacity.ToString());
         for (int i = 0; i < capacity; i++) child(go, "Step" + i);
-        return go.AddComponent<BaseStepIndicator>();
+        return go.AddComponent<T>();
     }
 
     /// <summary>A placeholder prop: its behaviour, a 1 m box collider, and a NodeBody with a socket and ConnectionPointBody for each point of its prototype.</summary>
@@ -151,6 +151,7 @@ public static class Scenes
             case ConsolidatorBehaviour consolidator:
                 consolidator.outputSlot = part<StackOutputSlotContinuous>(consolidator, "Output", 0);
                 consolidator.outputSlot.containedItem = InventoryItemPrototypeId.Obtainium;
+                consolidator.outputSlot.itemAmountContinuousIndicator = stepIndicator<BaseContinuousIndicator>(consolidator.outputSlot.gameObject, 5);
                 consolidator.workingIndicator = indicator(go, "Working Light");
                 break;
             case EndGoalSinkBehaviour sink:
@@ -167,7 +168,7 @@ public static class Scenes
                 break;
             case RefreshableLootBehavior rack:
                 rack.outputSlot = part<StackOutputSlot>(rack, "Output", 0);
-                stepIndicator(rack.outputSlot.gameObject, rack.editorOnly_maxAmount);
+                stepIndicator<BaseStepIndicator>(rack.outputSlot.gameObject, rack.editorOnly_maxAmount);
                 if (rack is ToolRackBehavior) part<ConvertLootableButton>(rack, "Convert Button", 0.3f).convertableIndicator = indicator(go, "Convert Light");
                 break;
             case MultiPartCollectable collectable:
@@ -189,8 +190,8 @@ public static class Scenes
             case VendingMachineBehaviour vending:
                 recipeButton(vending, InventoryItemPrototypeId.HackSpike, -0.3f);
                 vending.inputSlot = part<StackInputSlot>(vending, "Obtainium Input", 0.3f);
-                stepIndicator(vending.inputSlot.gameObject, 10);
-                stepIndicator(vending.inputSlot.gameObject, 100);
+                stepIndicator<BaseStepIndicator>(vending.inputSlot.gameObject, 10);
+                stepIndicator<BaseStepIndicator>(vending.inputSlot.gameObject, 100);
                 break;
             case TransmuterBehavior fabricator:
                 go.AddComponent<Animator>();

@@ -20,6 +20,7 @@ public unsafe class ActionTests : System.IDisposable
             Assert.Equal(behaviour.PropPrototypeId, behaviour.propHandle.p->prototypeId);
         var flux = Prop(PropPrototypeId.SourceFlux);
         Assert.NotNull(SystemHolder.instance.syncer.propSyncer.tryGet(flux->getHandleToSelf()));
+        Assert.True(PropLogic.calculateLifeSupportSecondsRemaining(world) > 30 * 24 * 3600); // a month's full supply, slowed by the fed sink
     }
 
     [Fact]
@@ -44,9 +45,10 @@ public unsafe class ActionTests : System.IDisposable
         Run("frames 1");
         Assert.Equal(2, Find<OverheadLockerBehavior>().outputSlot.amount);
 
-        int stored = Prop(PropPrototypeId.Consolidator)->data.itemMaker.storedCount;
-        Assert.True(stored > 0);
-        Run("frames 12"); // the output slot shows what is stored every 12th frame
+        int stored = Prop(PropPrototypeId.Consolidator)->data.itemMaker.storedCount += 59;
+        Run("frames 24"); // the output slot shows what is stored every 12th frame, against the maximum of the time before
+        var steps = Find<BaseContinuousIndicator>().transform;
+        Assert.Equal(3, Enumerable.Range(0, steps.childCount).Count(i => steps.GetChild(i).gameObject.activeSelf)); // 60 of 100 on 5 steps
         AimAt(12, 0.5f, 4.3f);
         Run("click");
         Assert.Equal(1 + stored, Count(Item.Obtainium));
@@ -57,9 +59,10 @@ public unsafe class ActionTests : System.IDisposable
     public void DisassembleACollectableAndRemoveASourcePart()
     {
         AimAt(14.8f, 0.5f, 4.3f);
-        Assert.Equal("Disassemble Rifle Rifle", Ui("prompt"));
+        Assert.Equal("Disassemble Rifle Stock", Ui("prompt"));
         Run("click", "frames 1");
         Assert.Equal(2, Count(Item.Struct));
+        Assert.Equal(0, Count(Item.None));
         Assert.True(Prop(PropPrototypeId.CollectableRifle)->data.multiPart.getCollected(0));
         Assert.False(Find<CollectableRifleBehaviour>().parts[0].gameObject.activeSelf);
 
@@ -178,11 +181,13 @@ public unsafe class ActionTests : System.IDisposable
         Run("frames 1");
         Assert.Equal("", Ui("error"));
         Run("click");
-        Assert.True(Prop(PropPrototypeId.Locker) != null);
+        Assert.True(Prop(PropPrototypeId.Locker) == null);
+        Assert.Equal(0, Count(Item.DisintegratorCharge));
         AimAt(39, 0.5f, 5);
-        Run("click");
-        Assert.True(Prop(PropPrototypeId.PlaceableLamp) != null);
-        Assert.Equal(1, Count(Item.DisintegratorCharge));
+        Run("click", "frames 1");
+        Assert.True(Prop(PropPrototypeId.PlaceableLamp) == null);
+        Assert.Null(Find<PlaceableLampBehavior>());
+        Assert.Equal(1, Count(Item.LightUnit));
 
         Run("press Alpha1");
         world.data.inventory.adjustCount(Item.GreenSlate, 1);

@@ -138,6 +138,9 @@ public unsafe class PlayerToolsTests : System.IDisposable
         Assert.True(player.noclip);
         Run("lookat 3 0.5 5");
         Assert.Equal("Reducer", tooltip.First());
+        Run("goto 24 0 7", "lookat 24 0.5 9");
+        Assert.Equal("Fabricator", tooltip.First());
+        Run("goto 3 0 3");
         Run("lookat 3 30 3.01", "hold W 60");
         Assert.True(player.transform.position.y > 4);
         Run("press V");

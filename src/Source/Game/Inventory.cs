@@ -9,6 +9,7 @@ public class Inventory
 
     public void adjustCount(InventoryItemPrototypeId id, int delta)
     {
+        if (id == InventoryItemPrototypeId.None) return;
         counts[id] = getCount(id) + delta;
     }
 }

@@ -5,7 +5,8 @@ public unsafe class World
     public SlabPool<Prop, PropHandle> props = new SlabPool<Prop, PropHandle>();
     public SlabPool<Node, NodeHandle> nodes = new SlabPool<Node, NodeHandle>();
     public SlabPool<ConnectionPoint, ConnectionPointHandle> connectionPoints = new SlabPool<ConnectionPoint, ConnectionPointHandle>();
-    public WorldData data = new WorldData { inventory = new Inventory() };
+    // Life support starts full: a month's worth of points, as PropLogic.calculateLifeSupportDecayPerSecond spends them.
+    public WorldData data = new WorldData { inventory = new Inventory(), goalData = new GoalData { lifeSupportPointsRemaining = 3600 * 24 * 30 } };
 
     public HashSet<ConnectionPair> directedConnections = new HashSet<ConnectionPair>();
     public List<PropHandle> goals = new List<PropHandle>();

@@ -5,6 +5,6 @@ public class BaseContinuousIndicator : BaseStepIndicator
 {
     public void SetState(float fraction)
     {
-        SetState((int)Math.Round(Math.Clamp(fraction, 0f, 1f) * transform.childCount));
+        base.SetState((int)Math.Round(Math.Clamp(fraction, 0f, 1f) * transform.childCount));
     }
 }

@@ -32,9 +32,9 @@ public static class Constants
     // The removable parts of each multi-part prop, by part index.
     public static Dictionary<PropPrototypeId, MultiPartCollectableData[]> multiPartCollectableMap = new Dictionary<PropPrototypeId, MultiPartCollectableData[]>
     {
-        { PropPrototypeId.CollectableRifle, new[] { part("rifle", ResearchId.Base, None, Struct, 2), part("scope", ResearchId.Base, None, Component, 2), part("power cell", ResearchId.Base, None, PowerCell, 1) } },
-        { PropPrototypeId.CollectableCarbine, new[] { part("carbine", ResearchId.Base, None, Struct, 2), part("magazine", ResearchId.Base, None, Component, 1) } },
-        { PropPrototypeId.CollectableDrone, new[] { part("drone", ResearchId.Base, None, Struct, 3), part("core", ResearchId.Pipes, HackSpike, OverrideModule, 1) } },
+        { PropPrototypeId.CollectableRifle, new[] { part("stock", ResearchId.Base, None, Struct, 2), part("scope", ResearchId.Base, None, Component, 2), part("power cell", ResearchId.Base, None, PowerCell, 1) } },
+        { PropPrototypeId.CollectableCarbine, new[] { part("frame", ResearchId.Base, None, Struct, 2), part("magazine", ResearchId.Base, None, Component, 1) } },
+        { PropPrototypeId.CollectableDrone, new[] { part("chassis", ResearchId.Base, None, Struct, 3), part("core", ResearchId.Pipes, HackSpike, OverrideModule, 1) } },
         { PropPrototypeId.SourceSmall, new[] { part("casing", ResearchId.Base, DisintegratorCharge, Obtainium, 20) } },
     };
 }

@@ -26,6 +26,10 @@ public static class PropLogic {
 			case (PropPrototypeId.PlaceableLamp):
 				prop->data.junk.givenItem = InventoryItemPrototypeId.LightUnit;
 				break;
+			case (PropPrototypeId.Locker):
+			case (PropPrototypeId.BoxCrate):
+				prop->data.junk.neededItem = InventoryItemPrototypeId.DisintegratorCharge;
+				break;
 			case (PropPrototypeId.MachineMaker):
 				prop->data.machineMaker.storedGoalJuice = Constants.machineMakerGoalJuiceNeeded;
 				break;
@@ -473,6 +477,9 @@ public static class PropLogic {
 	public static unsafe bool tryDisintegrateJunk(World world, Prop* prop){
 		switch(prop->prototypeId){
 			case(PropPrototypeId.JunkObject):
+			case(PropPrototypeId.PlaceableLamp):
+			case(PropPrototypeId.Locker):
+			case(PropPrototypeId.BoxCrate):
 				 if(prop->data.junk.neededItem == InventoryItemPrototypeId.None){
 						if(prop->data.junk.givenItem != InventoryItemPrototypeId.None) {
 							world.data.inventory.adjustCount(prop->data.junk.givenItem, 1);

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UIElements;
 using UnityEngine.UIElements.Experimental;
 
-public class TransmuterBehavior : SlotCrafterBehavior, IAmMovable
+public class TransmuterBehavior : SlotCrafterBehavior, IAmMovable, TooltipProvider
 {
     public TransmuterBehavior() : base(PropPrototypeId.Fabricator) { }
 
