@@ -20,8 +20,9 @@ public static class Program
   goto X Y Z          move the player to a point
   ui NAME             click the UI element named NAME (or showing NAME)
   type NAME TEXT      type TEXT into the text field named NAME
-  show                print what the player sees: the UI's texts
-  state               print the world: inventory, research and props
+  show                print what the player sees and hears: the UI's texts and the audio playing
+  show NAME           print what the player sees of the scene object NAME: its active children, lights on, materials
+  state               print the world: inventory, research, props and their set upgrade slots
   quit                end the game";
 
     public static void Main(string[] args)
@@ -94,6 +95,7 @@ public static class Program
             case "type":
                 element<TextField>(c[1]).value = string.Join(" ", c.Skip(2));
                 break;
+            case "show" when c.Length > 1: show(GameObject.Find(c[1]) ?? throw new ArgumentException("no scene object named " + c[1]), ""); break;
             case "show": show(); break;
             case "state": state(); break;
             case "quit": StandIn.quitRequested = true; break;
@@ -110,6 +112,17 @@ public static class Program
     {
         foreach (var document in Object.FindObjectsByType<UIDocument>(FindObjectsSortMode.None))
             print(document.rootVisualElement, "");
+        foreach (var source in Object.FindObjectsByType<AudioSource>(FindObjectsSortMode.None).Where(a => a.isPlaying))
+            Console.WriteLine($"playing: {source.clip.name} (volume {source.volume:0.00})");
+    }
+
+    static void show(GameObject go, string indent)
+    {
+        var light = go.GetComponent<Light>();
+        var material = go.GetComponent<Renderer>()?.material;
+        Console.WriteLine(indent + go.name + (light != null && light.enabled ? " (light on)" : "") + (material != null ? " material " + material.shader.name : ""));
+        for (int i = 0; i < go.transform.childCount; i++)
+            if (go.transform.GetChild(i).gameObject.activeSelf) show(go.transform.GetChild(i).gameObject, indent + "  ");
     }
 
     static void print(VisualElement e, string indent)
@@ -132,7 +145,8 @@ public static class Program
             Prop* prop = world.props.slabs.get(i);
             if (!prop->slabHeader.allocated) continue;
             string nodes = string.Join(" ", Enumerable.Range(0, prop->nodeCount).Select(n => world.get(prop->getNode(n))->satisfied ? "satisfied" : "unsatisfied"));
-            Console.WriteLine($"  {prop->prototypeId} at {(Vector3)prop->position} {nodes}");
+            string upgraded = string.Join(" ", Enumerable.Range(0, 64).Where(prop->getUpgraded));
+            Console.WriteLine($"  {prop->prototypeId} at {(Vector3)prop->position} {nodes}".TrimEnd() + (upgraded.Length > 0 ? " upgraded " + upgraded : ""));
         }
     }
 }

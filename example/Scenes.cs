@@ -189,6 +189,8 @@ public static class Scenes
                 break;
             case VendingMachineBehaviour vending:
                 recipeButton(vending, InventoryItemPrototypeId.HackSpike, -0.3f);
+                recipeButton(vending, InventoryItemPrototypeId.DisintegratorCharge, 0);
+                recipeButton(vending, InventoryItemPrototypeId.Socket, 0.3f);
                 vending.inputSlot = part<StackInputSlot>(vending, "Obtainium Input", 0.3f);
                 stepIndicator<BaseStepIndicator>(vending.inputSlot.gameObject, 10);
                 stepIndicator<BaseStepIndicator>(vending.inputSlot.gameObject, 100);
@@ -336,6 +338,9 @@ public static class Scenes
         at(PropPrototypeId.ToolRack, 42);
         var research = at(PropPrototypeId.ResearchNode, 42, 9);
         pipe(dynamic, point(at(PropPrototypeId.SourceSmall, 42, 12), 0, 0), point(research, 0, 0));
+        var pipesResearch = (ResearchNodeBehaviour)at(PropPrototypeId.ResearchNode, 36, 9);
+        pipesResearch.editorOnly_researchId = ResearchId.Pipes;
+        pipe(dynamic, point(at(PropPrototypeId.SourceSmall, 36, 12), 0, 0), point(pipesResearch, 0, 0));
 
         var puzzle = at(PropPrototypeId.PipePuzzle, 6, 9);
         pipe(dynamic, point(at(PropPrototypeId.SourceSmall, 6, 12), 0, 0), point(puzzle, 0, 0));
@@ -347,6 +352,7 @@ public static class Scenes
         var ladder = child(fixedParts, "Ladder", new Vector3(45, 0.5f, 5));
         box(ladder, 0.5f);
         var ladderEnd = ladder.AddComponent<LadderEnd>();
+        ladderEnd.verbText = "Climb Up";
         ladderEnd.highlight = hologram(ladder);
         ladderEnd.destination = child(fixedParts, "Ladder Top", new Vector3(45, 6, 5)).transform;
 
@@ -368,6 +374,7 @@ public static class Scenes
         onLine.start = child(rail, "Start", new Vector3(0, 0, -2)).transform;
         onLine.end = child(rail, "End", new Vector3(0, 0, 2)).transform;
 
+        foreach (var geometry in new[] { ladder, floor, rail }) geometry.layer = 6; // the level geometry that pipe vision's scanner sees
         var generator = child(fixedParts, "Level Generator").AddComponent<LevelGenerator>();
         generator.chunkPrefabs = new List<GameObject> { buildChunk("Chunk A"), buildChunk("Chunk B") };
         generator.doorPrefab = child(null, "Level Door");

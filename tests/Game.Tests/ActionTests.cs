@@ -15,7 +15,7 @@ public unsafe class ActionTests : System.IDisposable
     public void NewGameAdoptsTheSceneAndRunsTheNetwork()
     {
         Assert.True(world.get(Prop(PropPrototypeId.Reducer)->getNode())->satisfied);
-        Assert.Equal(7, world.directedConnections.Count);
+        Assert.Equal(8, world.directedConnections.Count);
         foreach (var behaviour in Object.FindObjectsByType<PropBehaviour>(FindObjectsSortMode.None))
             Assert.Equal(behaviour.PropPrototypeId, behaviour.propHandle.p->prototypeId);
         var flux = Prop(PropPrototypeId.SourceFlux);
@@ -78,7 +78,7 @@ public unsafe class ActionTests : System.IDisposable
     }
 
     [Fact]
-    public void FillASocketHackADoorAndSocketASource()
+    public void FillASocketAndHackADoor()
     {
         world.data.inventory.adjustCount(Item.Socket, 2);
         AimAt(17.7f, 0.5f, 4.3f);
@@ -95,13 +95,6 @@ public unsafe class ActionTests : System.IDisposable
         Assert.True(Prop(PropPrototypeId.DoorHatch)->getUpgraded(0));
         AimAt(21, 0.5f, 9);
         Assert.Equal("Requires 1x Hack Spike", Ui("error"));
-
-        AimAt(24, 0.5f, 4.3f);
-        Assert.Equal("Add Socket", Ui("prompt"));
-        Run("click", "frames 1");
-        Assert.True(Prop(PropPrototypeId.SourceSpark)->getUpgraded(0));
-        Assert.Equal(1, Count(Item.Socket));
-        Assert.True(world.get(Prop(PropPrototypeId.Fabricator)->getNode())->satisfied);
     }
 
     [Fact]
@@ -130,42 +123,61 @@ public unsafe class ActionTests : System.IDisposable
     }
 
     [Fact]
-    public void UseAFabricator()
+    public void ResearchBuyASocketFeedAFabricatorAndCraft()
     {
-        Prop(PropPrototypeId.SourceSpark)->setUpgraded(0, true);
-        world.data.dirty = true;
-        world.data.inventory.adjustCount(Item.Component, 4);
+        AimAt(6, 0.5f, 5);
+        Run("click");
+        AimAt(15.2f, 0.5f, 4.3f);
+        Run("click");
         AimAt(23.7f, 0.5f, 8.3f);
         Assert.Equal("Put 2x Component", Ui("prompt"));
-        Run("click");
-        Assert.True(Prop(PropPrototypeId.Fabricator)->data.slotCrafter.getInput(0));
-        Run("frames 1");
-        Assert.True(Find<SlotCrafterSlot>().transform.Find("Input").gameObject.activeSelf);
-        Run("frames 610");
-        Assert.Equal("Take 1x HackSpike", Ui("prompt"));
-        Run("click");
-        Assert.Equal(1, Count(Item.HackSpike));
-
-        world.data.inventory.adjustCount(Item.Component, 2);
         StandIn.SetKey(KeyCode.LeftControl, true);
         Run("click");
         StandIn.SetKey(KeyCode.LeftControl, false);
-        Assert.True(Prop(PropPrototypeId.Fabricator)->data.slotCrafter.getInput(0) && Prop(PropPrototypeId.Fabricator)->data.slotCrafter.getInput(1));
-        Assert.False(Prop(PropPrototypeId.Fabricator)->data.slotCrafter.getInput(2));
+        Assert.True(Prop(PropPrototypeId.Fabricator)->data.slotCrafter.getInput(0));
+        Assert.False(Prop(PropPrototypeId.Fabricator)->data.slotCrafter.getInput(1)); // the other slots: no Components left
+        Run("frames 1");
+        Assert.True(Find<SlotCrafterSlot>().transform.Find("Input").gameObject.activeSelf);
 
-        // The only other recipe needs research: the button does nothing until it is done.
+        // The only other recipe needs Pipes: the button does nothing until a slate researches it.
         AimAt(24, 0.9f, 8.3f);
         Run("click");
         Assert.Equal(Item.HackSpike, Prop(PropPrototypeId.Fabricator)->data.slotCrafter.recipe);
-        world.data.goalData.debugTechCheat = true;
-        Prop(PropPrototypeId.ResearchNode)->data.researchNode.researchId = ResearchId.Pipes;
-        Run("frames 1", "click");
+        AimAt(36, 0.5f, 8.3f);
+        Run("click");
+        AimAt(42, 0.5f, 8.3f);
+        Run("click", "frames 1");
+        Assert.True(world.data.researchData.getUnlocked(ResearchId.Pipes));
+        AimAt(24, 0.9f, 8.3f);
+        Run("click");
         Assert.Equal(Item.Socket, Prop(PropPrototypeId.Fabricator)->data.slotCrafter.recipe);
-        Assert.Equal(4, Count(Item.Component)); // the inputs come back when the recipe changes
+        Assert.Equal(2, Count(Item.Component)); // the inputs come back when the recipe changes
+        Run("click");
+
+        // Earn Obtainium by converting the rack (its research now done), buy a Socket and socket the Spark Source.
+        AimAt(42.3f, 0.5f, 4.3f);
+        Assert.Equal("Convert", Ui("prompt"));
+        Run("click");
+        Assert.True(Prop(PropPrototypeId.ToolRack) == null);
+        Assert.Contains(Enumerable.Range(0, 7), i => Prop(PropPrototypeId.SourceSmall, i)->position == new Vec3f(42, 0, 5));
+        Assert.Equal(30 + 3, Count(Item.Obtainium));
+        AimAt(30.3f, 0.9f, 4.3f);
+        Assert.Equal("Craft Socket", Ui("prompt"));
+        Run("click");
+        AimAt(24, 0.5f, 4.3f);
+        Assert.Equal("Add Socket", Ui("prompt"));
+        Run("click", "frames 1");
+        Assert.True(world.get(Prop(PropPrototypeId.Fabricator)->getNode())->satisfied);
+
+        AimAt(23.7f, 0.5f, 8.3f);
+        Run("click", "frames 610");
+        Assert.Equal("Take 1x HackSpike", Ui("prompt"));
+        Run("click");
+        Assert.Equal(1, Count(Item.HackSpike));
     }
 
     [Fact]
-    public void DisintegrateJunkAnOpenableALampAndConvertARack()
+    public void DisintegrateJunkAnOpenableAndALamp()
     {
         Run("press Alpha2");
         AimAt(33, 0.5f, 5);
@@ -188,17 +200,6 @@ public unsafe class ActionTests : System.IDisposable
         Assert.True(Prop(PropPrototypeId.PlaceableLamp) == null);
         Assert.Null(Find<PlaceableLampBehavior>());
         Assert.Equal(1, Count(Item.LightUnit));
-
-        Run("press Alpha1");
-        world.data.inventory.adjustCount(Item.GreenSlate, 1);
-        AimAt(42, 0.5f, 8.3f);
-        Run("click");
-        AimAt(42.3f, 0.5f, 4.3f);
-        Assert.Equal("Convert", Ui("prompt"));
-        Run("click");
-        Assert.True(Prop(PropPrototypeId.ToolRack) == null);
-        Assert.Contains(Enumerable.Range(0, 5), i => Prop(PropPrototypeId.SourceSmall, i)->position == new Vec3f(42, 0, 5));
-        Assert.Equal(30 + 3, Count(Item.Obtainium));
     }
 
     [Fact]
@@ -211,7 +212,7 @@ public unsafe class ActionTests : System.IDisposable
         Assert.Equal(FluidPrototypeId.Matter, world.get(world.get(Prop(PropPrototypeId.EndGoalSink)->getNode())->getConnectionPoint(0))->staticItemType);
 
         AimAt(45, 0.5f, 5);
-        Assert.Equal("Climb Down", Ui("prompt"));
+        Assert.Equal("Climb Up", Ui("prompt"));
         Run("click");
         Assert.Equal(new Vector3(45, 6, 5), SystemHolder.instance.playerObject.transform.position);
     }

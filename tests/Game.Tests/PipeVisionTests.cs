@@ -38,7 +38,7 @@ public unsafe class PipeVisionTests
         // One wireframe per prop with a connected point, but none for pipe joints; red where node 0 is unsatisfied.
         var wireframes = draws("Custom/WireframeShader").SelectMany(d => d.material.buffers["_PerInstanceData"].data.Cast<object>().Take((int)args(d).instanceCount))
             .Select(i => (Vec4u)field(i, "extra")).ToArray();
-        Assert.Equal(12, wireframes.Length);
+        Assert.Equal(14, wireframes.Length);
         var fabricator = Prop(PropPrototypeId.Fabricator)->getHandleToSelf();
         Assert.All(wireframes, w => Assert.Equal(w.x == (uint)fabricator.real.v, (w.z >> 24) > 0));
         Assert.DoesNotContain(wireframes, w => w.x == (uint)Prop(PropPrototypeId.IntermediatePipeSphere)->getHandleToSelf().real.v);
@@ -58,6 +58,10 @@ public unsafe class PipeVisionTests
         target.pixels[8 * 4 + 5] = default;
         AsyncGPUReadback.Request(target, 0, 0, 8, 0, 8, 0, 1, onReadback);
         Assert.Equal(pipe, (ConnectionPointHandle)field(pass, "<lookingAtPipe>k__BackingField"));
+
+        // The scanner's rays find the level geometry around the player.
+        Run("goto 48 0 10");
+        Assert.Contains(draws("Custom/ScannerPointShader").Single().material.buffers["_Points"].data.Cast<float>(), v => v != 0);
 
         Run("press V");
         Assert.Empty(draws("Custom/LineShader"));
