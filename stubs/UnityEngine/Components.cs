@@ -53,10 +53,9 @@ namespace UnityEngine
     public class Material : Object
     {
         public readonly Shader shader;
-        public readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public readonly Dictionary<string, GraphicsBuffer> buffers = new Dictionary<string, GraphicsBuffer>();
         public Material(Shader shader) { this.shader = shader; }
-        public void SetFloat(string name, float value) => floats[name] = value;
+        public void SetFloat(string name, float value) { }
         public void SetBuffer(string name, GraphicsBuffer value) => buffers[name] = value;
     }
 
@@ -66,23 +65,22 @@ namespace UnityEngine
         public struct IndirectDrawIndexedArgs
         {
             public const int size = 20;
-            public uint indexCountPerInstance, instanceCount, startIndex, baseVertexIndex, startInstance;
+            public uint indexCountPerInstance, instanceCount;
         }
 
-        public readonly int count, stride;
         /// <summary>What was uploaded last: the elements, as set.</summary>
         public Array data;
-        public GraphicsBuffer(Target target, int count, int stride) { this.count = count; this.stride = stride; }
+        public GraphicsBuffer(Target target, int count, int stride) { }
         public void SetData(Array data) => this.data = (Array)data.Clone();
         public void SetData<T>(List<T> data, int managedBufferStartIndex, int graphicsBufferStartIndex, int count) where T : struct =>
             this.data = data.GetRange(managedBufferStartIndex, count).ToArray();
         public void Dispose() => data = null;
     }
 
-    public enum MeshTopology { Triangles, Lines, Points }
+    public enum MeshTopology { Triangles }
     public enum FilterMode { Point, Bilinear }
     public enum TextureWrapMode { Repeat, Clamp }
-    public enum RenderTextureFormat { ARGB32, ARGBFloat }
+    public enum RenderTextureFormat { ARGBFloat }
 
     public struct RenderTextureDescriptor
     {

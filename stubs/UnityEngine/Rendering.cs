@@ -30,15 +30,14 @@ namespace UnityEngine.Rendering
         }
     }
 
-    [Flags] public enum RTClearFlags { None = 0, Color = 1, Depth = 2, Stencil = 4, All = 7 }
+    [Flags] public enum RTClearFlags { All = 7 }
 
     /// <summary>A render target: width × height RGBA float pixels, row by row.</summary>
     public class RTHandle
     {
         public readonly int width, height;
-        public readonly string name;
         public readonly Vector4[] pixels;
-        public RTHandle(int width, int height, string name) { this.width = width; this.height = height; this.name = name; pixels = new Vector4[width * height]; }
+        public RTHandle(int width, int height) { this.width = width; this.height = height; pixels = new Vector4[width * height]; }
         public static implicit operator Texture(RTHandle handle) => new RenderTarget { handle = handle };
     }
 
@@ -90,7 +89,7 @@ namespace UnityEngine.Rendering
 
 namespace UnityEngine.Rendering.RenderGraphModule
 {
-    [Flags] public enum AccessFlags { None = 0, Read = 1, Write = 2, ReadWrite = 3 }
+    [Flags] public enum AccessFlags { Read = 1, Write = 2 }
 
     public delegate void BaseRenderFunc<PassData, ContextType>(PassData data, ContextType renderGraphContext) where PassData : class, new();
 
@@ -177,7 +176,7 @@ namespace UnityEngine.Rendering.Universal
     /// <summary>The camera's screen targets: 320 × 180 pixels.</summary>
     public class UniversalResourceData : ContextItem
     {
-        static readonly RTHandle color = new RTHandle(320, 180, "color"), depth = new RTHandle(320, 180, "depth");
+        static readonly RTHandle color = new RTHandle(320, 180), depth = new RTHandle(320, 180);
         public TextureHandle activeColorTexture => new TextureHandle { handle = color };
         public TextureHandle activeDepthTexture => new TextureHandle { handle = depth };
         public TextureHandle cameraDepthTexture => activeDepthTexture;
@@ -189,7 +188,7 @@ namespace UnityEngine.Rendering.Universal
             TextureWrapMode wrapMode = TextureWrapMode.Repeat, bool isShadowMap = false, int anisoLevel = 1, float mipMapBias = 0, string name = "")
         {
             if (handle != null && handle.width == descriptor.width && handle.height == descriptor.height) return false;
-            handle = new RTHandle(descriptor.width, descriptor.height, name);
+            handle = new RTHandle(descriptor.width, descriptor.height);
             return true;
         }
     }
@@ -201,7 +200,6 @@ namespace Unity.Collections
     {
         readonly T[] items;
         public NativeArray(T[] items) { this.items = items; }
-        public int Length => items.Length;
         public T this[int index] { get => items[index]; set => items[index] = value; }
     }
 }

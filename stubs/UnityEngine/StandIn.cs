@@ -294,7 +294,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, A, D, S, W, V, LeftControl,
+        A, D, S, W, V, LeftControl,
         Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9
     }
 

@@ -81,17 +81,25 @@ public unsafe class ActionTests : System.IDisposable
     public void FillASocketAndHackADoor()
     {
         world.data.inventory.adjustCount(Item.Socket, 2);
+        var socket = Find<EndGoalSinkBehaviour>().myItemSockets[0];
+        Assert.False(socket.filledIndicator.state || socket.couldPutIndicator.state);
         AimAt(17.7f, 0.5f, 4.3f);
         Assert.Equal("Put Socket", Ui("prompt"));
-        Run("click");
+        Assert.True(socket.couldPutIndicator.state && socket.highlightGO.activeSelf && socket.highlightGO.GetComponentInChildren<BaseIndicator>().state);
+        Run("click", "frames 1");
         Assert.True(Prop(PropPrototypeId.EndGoalSink)->getUpgraded(0));
+        Assert.True(socket.filledIndicator.state);
         Run("click");
         Assert.False(Prop(PropPrototypeId.EndGoalSink)->getUpgraded(0));
         Assert.Equal(2, Count(Item.Socket));
 
         AimAt(21, 0.5f, 5);
         Assert.Equal("Hack", Ui("prompt"));
-        Run("click");
+        StandIn.SetMouseButton(0, true);
+        StandIn.Frame();
+        StandIn.SetMouseButton(0, false);
+        Assert.False(Prop(PropPrototypeId.DoorHatch)->getUpgraded(0)); // queued: the next tick applies it
+        StandIn.Frame();
         Assert.True(Prop(PropPrototypeId.DoorHatch)->getUpgraded(0));
         AimAt(21, 0.5f, 9);
         Assert.Equal("Requires 1x Hack Spike", Ui("error"));
@@ -145,9 +153,11 @@ public unsafe class ActionTests : System.IDisposable
         Assert.Equal(Item.HackSpike, Prop(PropPrototypeId.Fabricator)->data.slotCrafter.recipe);
         AimAt(36, 0.5f, 8.3f);
         Run("click");
+        Assert.False(Find<ConvertLootableButton>().convertableIndicator.state);
         AimAt(42, 0.5f, 8.3f);
         Run("click", "frames 1");
         Assert.True(world.data.researchData.getUnlocked(ResearchId.Pipes));
+        Assert.True(Find<ConvertLootableButton>().convertableIndicator.state);
         AimAt(24, 0.9f, 8.3f);
         Run("click");
         Assert.Equal(Item.Socket, Prop(PropPrototypeId.Fabricator)->data.slotCrafter.recipe);

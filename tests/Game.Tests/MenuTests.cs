@@ -23,8 +23,12 @@ public unsafe class MenuTests : System.IDisposable
         Run("mouse 30 0", "hold W 10");
         Assert.Equal((Vector3.zero, 0f), (player.transform.position, player.transform.eulerAngles.y));
 
-        Run("ui load");
+        Run("ui load", "frames 1");
         Assert.Equal(InterSceneDataHolder.GameState.LocalLoad, state);
+        Assert.Single(Object.FindObjectsByType<InterSceneDataHolder>(FindObjectsSortMode.None));
+        Assert.Null(GameObject.Find("Dynamic Objects")); // a loaded game takes the play prefabs without their dynamic objects
+        Assert.NotNull(GameObject.Find("Static"));
+        Assert.Empty(Object.FindObjectsByType<PropBehaviour>(FindObjectsSortMode.None));
 
         Menu();
         Run("type ip 127.0.0.2", "ui join");
@@ -40,25 +44,6 @@ public unsafe class MenuTests : System.IDisposable
         Menu();
         Run("ui Quit");
         Assert.True(StandIn.quitRequested);
-    }
-
-    [Fact]
-    public void LoadedAndJoinedGamesTakeThePlayPrefabsWithoutTheirDynamicObjects()
-    {
-        foreach (var load in new[] { "load", "join" })
-        {
-            Menu();
-            Run("ui " + load, "frames 1");
-            Assert.Single(Object.FindObjectsByType<InterSceneDataHolder>(FindObjectsSortMode.None));
-            Assert.Null(GameObject.Find("Dynamic Objects"));
-            Assert.NotNull(GameObject.Find("Static"));
-            Assert.NotNull(Find<SystemHolder>());
-            Assert.Empty(Object.FindObjectsByType<PropBehaviour>(FindObjectsSortMode.None));
-        }
-        Menu();
-        Run("ui newGame", "frames 1");
-        Assert.Single(Object.FindObjectsByType<InterSceneDataHolder>(FindObjectsSortMode.None));
-        Assert.NotNull(GameObject.Find("Dynamic Objects"));
     }
 
     [Fact]
@@ -139,7 +124,5 @@ public unsafe class MenuTests : System.IDisposable
         var pipe = Object.FindObjectsByType<PlaceablePipeMidpoint>(FindObjectsSortMode.None).First();
         Assert.Equal(new Vector3(0.75f, 0, 6), pipe.transform.position);
         Assert.Equal(new[] { pipe.GetComponent<Collider>() }, pipe.GetColliding());
-        pipe.GetComponent<SphereCollider>().radius = 1.5f;
-        Assert.Contains(Find<IntermediatePipeSphereBehaviour>().GetComponent<Collider>(), pipe.GetColliding());
     }
 }

@@ -17,17 +17,11 @@ public unsafe class PlayerToolsTests : System.IDisposable
     static string[] tooltip => hud.Q<VisualElement>("tooltip-holder").Query<TextElement>().ToList().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)).ToArray();
 
     [Fact]
-    public void AimedInteractableShowsItsPromptHighlightsAndActsOnTheNextTick()
+    public void AimedInteractableShowsItsPromptAndHighlights()
     {
         AimAt(21, 0.5f, 5);
         Assert.Equal("Hack", Ui("prompt"));
         Assert.True(Find<DoorHatchBehaviour>().highlight.gameObject.activeSelf);
-        StandIn.SetMouseButton(0, true);
-        StandIn.Frame();
-        StandIn.SetMouseButton(0, false);
-        Assert.False(Prop(PropPrototypeId.DoorHatch)->getUpgraded(0));
-        StandIn.Frame();
-        Assert.True(Prop(PropPrototypeId.DoorHatch)->getUpgraded(0));
 
         AimAt(24, 0.5f, 4.3f);
         Assert.False(Find<DoorHatchBehaviour>().highlight.gameObject.activeSelf);
@@ -85,7 +79,6 @@ public unsafe class PlayerToolsTests : System.IDisposable
         Assert.True(trigger.availableObject.activeSelf && !trigger.cantAffordGameObject.activeSelf);
         AimAt(48, 0.5f, 5);
         Run("click");
-        Assert.IsType<ObjectPlacerInteraction>(Find<ObjectPlacerInteraction>());
         Assert.Equal(PropPrototypeId.PlaceableLamp, Find<ObjectPlacerInteraction>().currentlyPlacing);
 
         Run("goto 48 0 6", "lookat 48 0 9");

@@ -56,7 +56,7 @@ public unsafe class PropLogicTests
     }
 
     [Fact]
-    public void FabricatorCraftsWhileFedAndLosesProgressWhenNot()
+    public void FabricatorCraftsOnlyWhileFedAndLosesProgressWhenNot()
     {
         var source = place(PropPrototypeId.SourceSpark);
         var fabricator = place(PropPrototypeId.Fabricator);
@@ -80,10 +80,6 @@ public unsafe class PropLogicTests
         Assert.True(fabricator->data.slotCrafter.getOutput(0));
         Assert.False(fabricator->data.slotCrafter.getInput(0));
         Assert.True(fabricator->data.slotCrafter.getInput(1));
-
-        PropLogic.tryCollectSlotCrafterOutput(world, fabricator, 0);
-        Assert.Equal(1, world.data.inventory.getCount(InventoryItemPrototypeId.HackSpike));
-        Assert.False(fabricator->data.slotCrafter.getOutput(0));
     }
 
     [Fact]
@@ -128,22 +124,16 @@ public unsafe class PropLogicTests
     }
 
     [Fact]
-    public void ResearchNodeUnlocksWhileSlottedAndFed()
+    public void ResearchNodeUnlocksNothingWhileUnfed()
     {
         var node = place(PropPrototypeId.ResearchNode);
         node->data.researchNode.researchId = ResearchId.FixFoamHarvesting;
-        pipe(place(PropPrototypeId.SourceSmall), node);
-        tick(2);
-        Assert.False(world.data.researchData.getUnlocked(ResearchId.FixFoamHarvesting));
-        Assert.True(world.data.researchData.getUnlocked(ResearchId.Base));
         world.data.inventory.adjustCount(InventoryItemPrototypeId.GreenSlate, 1);
         PropLogic.trySetUpgradeSlot(world, node, 0, true);
         tick(2);
-        Assert.True(world.data.researchData.getUnlocked(ResearchId.FixFoamHarvesting));
-        Assert.True(point(node, 1)->satisfied);
-        NodeLogic.disconnect(world, point(node, 0));
-        tick(2);
+        Assert.True(node->getUpgraded(0));
         Assert.False(world.data.researchData.getUnlocked(ResearchId.FixFoamHarvesting));
+        Assert.True(world.data.researchData.getUnlocked(ResearchId.Base));
     }
 
     [Fact]

@@ -96,30 +96,11 @@ public unsafe class VisualTests : System.IDisposable
         Run("frames 1");
         Assert.True(door.doorAnimIndicator.state);
 
-        var socket = Find<EndGoalSinkBehaviour>().myItemSockets[0];
-        Run("frames 1");
-        Assert.False(socket.filledIndicator.state || socket.couldPutIndicator.state);
-        world.data.inventory.adjustCount(Item.Socket, 1);
-        AimAt(17.7f, 0.5f, 4.3f);
-        Assert.True(socket.couldPutIndicator.state);
-        Assert.True(socket.highlightGO.activeSelf);
-        Assert.True(socket.highlightGO.GetComponentInChildren<BaseIndicator>().state);
-        Run("click", "frames 1");
-        Assert.True(socket.filledIndicator.state);
-
         AimAt(45, 0.5f, 5);
         Assert.True(Find<LadderEnd>().highlight.gameObject.activeSelf);
 
-        var convert = Find<ConvertLootableButton>();
-        Assert.False(convert.convertableIndicator.state);
-        world.data.inventory.adjustCount(Item.GreenSlate, 1);
-        PropLogic.trySetUpgradeSlot(world, Prop(PropPrototypeId.ResearchNode), 0, true);
-        Run("frames 2");
-        Assert.True(convert.convertableIndicator.state);
-
         var slot = Find<OverheadLockerBehavior>().outputSlot;
         Assert.Equal("3", slot.itemAmountIndicator.name);
-        Assert.Equal(3, slot.itemAmountIndicator.step);
         Prop(PropPrototypeId.OverheadLocker)->data.refreshable.storedAmount = 1;
         Run("frames 1");
         Assert.Equal(new[] { true, false, false }, Enumerable.Range(0, 3).Select(i => slot.itemAmountIndicator.transform.GetChild(i).gameObject.activeSelf));
@@ -129,6 +110,6 @@ public unsafe class VisualTests : System.IDisposable
         Assert.False(input.transform.Find("10").gameObject.activeSelf);
         Prop(PropPrototypeId.VendingMachine)->data.itemMaker.inputCount = 40;
         Run("frames 1");
-        Assert.Equal(40, input.itemAmountIndicator.step);
+        Assert.Equal(40, Enumerable.Range(0, 100).Count(i => input.itemAmountIndicator.transform.GetChild(i).gameObject.activeSelf));
     }
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-/// <summary>The player: walks with WASD and looks with the mouse; with noclip it flies where it looks. A child Camera is its eyes.</summary>
 public class FirstPersonController : MonoBehaviour
 {
     public float moveSpeed = 5f;

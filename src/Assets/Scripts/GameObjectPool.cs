@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>Reuses deactivated instances instead of instantiating and destroying them.</summary>
 public class GameObjectPool<T> where T : Component
 {
     private readonly Stack<T> pool = new Stack<T>();

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>The scene side of a prop's node: binds its ConnectionPointBody children, in order, to the node's points.</summary>
 public unsafe class NodeBody : MonoBehaviour
 {
     private PropBehaviour owner;

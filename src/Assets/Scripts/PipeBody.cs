@@ -1,6 +1,5 @@
 using UnityEngine;
 
-/// <summary>A pooled pipe GameObject, stretched between the two points of its connection.</summary>
 public unsafe class PipeBody : MonoBehaviour
 {
     public ConnectionPair connection;

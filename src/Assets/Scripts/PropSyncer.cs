@@ -2,10 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>
-/// Keeps a PropBehaviour for each prop: the scene's props become world props when a game starts, props the world makes
-/// get a GameObject from their prototype's prefab, and props the world frees lose theirs.
-/// </summary>
 public unsafe class PropSyncer
 {
     private World world;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-/// <summary>A loot rack: what it gives is set in the editor and copied into the prop when the game starts; its output slot shows what is stocked.</summary>
 public abstract class RefreshableLootBehavior : PropBehaviour
 {
     public InventoryItemPrototypeId editorOnly_givenItem = InventoryItemPrototypeId.Obtainium;

@@ -1,4 +1,3 @@
-/// <summary>The player's settings.</summary>
 public class Settings
 {
     public string lastServerAddress = "127.0.0.1";

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>A machine that crafts in slots (the Fabricator): its slots and recipe button queue the player's actions.</summary>
 public abstract class SlotCrafterBehavior : PropBehaviour, TooltipProvider
 {
     protected SlotCrafterBehavior(PropPrototypeId id) : base(id)
@@ -19,7 +18,6 @@ public abstract class SlotCrafterBehavior : PropBehaviour, TooltipProvider
             .ToList();
     }
 
-    /// <summary>Whether another recipe than the current one can be chosen.</summary>
     public bool AnyRecipeAvailable()
     {
         return unlockedRecipes().Any(key => key != data.recipe);
@@ -50,7 +48,6 @@ public abstract class SlotCrafterBehavior : PropBehaviour, TooltipProvider
         SystemHolder.instance.inputActionManager.add(new SetSlotCrafterInputData { prop = new PropNetworkIdentifier(this), slotIndex = slotIndex, value = !data.getInput(slotIndex) });
     }
 
-    /// <summary>Puts the input into every empty slot.</summary>
     public void SuperInteraction()
     {
         for (int slot = 0; slot < data.slotCount; slot++)

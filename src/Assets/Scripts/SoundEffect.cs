@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>An audio clip from Resources with its volume adjustment in decibels.</summary>
 public class SoundEffect
 {
     public AudioClip clip;

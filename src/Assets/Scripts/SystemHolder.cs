@@ -1,6 +1,5 @@
 using UnityEngine;
 
-/// <summary>The game's start, in the scene basics: holds the world and the systems, runs the simulation tick and the per-frame updates.</summary>
 public class SystemHolder : MonoBehaviour
 {
     public static SystemHolder instance;

@@ -1,4 +1,3 @@
-/// <summary>Brings the scene in line with the world after each tick: prop GameObjects and pooled pipes.</summary>
 public class WorldSyncer
 {
     public PropSyncer propSyncer;

@@ -1,4 +1,3 @@
-/// <summary>A managed width × height grid, row by row.</summary>
 public class Array2D<T>
 {
     public readonly int width;

@@ -1,6 +1,6 @@
 using System;
 
-/// <summary>One pipe: both ends give the same pair, upstream end first (lower distanceFromProducer, then lower slot index).</summary>
+// Both ends of a pipe give the same pair, upstream end first (lower distanceFromProducer, then lower slot index).
 public unsafe struct ConnectionPair : IEquatable<ConnectionPair>
 {
     public ConnectionPointHandle a;

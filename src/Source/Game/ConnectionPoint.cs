@@ -25,7 +25,6 @@ public unsafe struct ConnectionPoint
         world.data.dirty = true;
     }
 
-    /// <summary>The owner prop's position.</summary>
     public Vector3 getPosition(World world)
     {
         return world.get(world.get(owner)->owner)->position;

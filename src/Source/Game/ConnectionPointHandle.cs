@@ -7,7 +7,6 @@ public unsafe struct ConnectionPointHandle : IEquatable<ConnectionPointHandle>
     public static ConnectionPointHandle Null => default;
     public ConnectionPoint* p => SystemHolder.instance.world.get(this);
 
-    /// <summary>Against null: true exactly for the Null handle.</summary>
     public static bool operator ==(ConnectionPointHandle a, ConnectionPointHandle? b) => b.HasValue ? a.real.Equals(b.Value.real) : a.real.v == 0;
     public static bool operator !=(ConnectionPointHandle a, ConnectionPointHandle? b) => !(a == b);
     public bool Equals(ConnectionPointHandle other) => real.Equals(other.real);

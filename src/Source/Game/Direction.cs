@@ -1,4 +1,4 @@
-/// <summary>Clockwise, so that (Direction)((k + rotationIndex) % 4) turns with a chunk's rotation.</summary>
+// Clockwise, so that (Direction)((k + rotationIndex) % 4) turns with a chunk's rotation.
 public enum Direction
 {
     Up,

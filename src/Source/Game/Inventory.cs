@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-/// <summary>The player's shared item counts.</summary>
 public class Inventory
 {
     readonly Dictionary<InventoryItemPrototypeId, int> counts = new Dictionary<InventoryItemPrototypeId, int>();

@@ -1,4 +1,3 @@
-/// <summary>Per-prototype payload of a prop; only the part that its prototype uses is meaningful.</summary>
 public struct PropData
 {
     public RefreshableData refreshable;

@@ -7,7 +7,6 @@ public unsafe struct PropHandle : IEquatable<PropHandle>
     public static PropHandle Null => default;
     public Prop* p => SystemHolder.instance.world.get(this);
 
-    /// <summary>Against null: true exactly for the Null handle.</summary>
     public static bool operator ==(PropHandle a, PropHandle? b) => b.HasValue ? a.real.Equals(b.Value.real) : a.real.v == 0;
     public static bool operator !=(PropHandle a, PropHandle? b) => !(a == b);
     public bool Equals(PropHandle other) => real.Equals(other.real);

@@ -7,7 +7,7 @@ public enum PropPrototypeId
     IntermediatePipeSphere, PipePassThrough,
     LifeSupport, MachineMaker, SubstrateMaker, VendingMachine, Platform,
     ToolRack, OverheadLocker, OxyRack, LootablePanel, CanisterRack,
-    Locker, BoxCrate, JunkObject, JunkPile, BrokenPipe, PlaceableLamp,
+    Locker, BoxCrate, JunkObject, BrokenPipe, PlaceableLamp,
     DoorGarageItem, DoorHatch, DoorMaint, DoorSingleGlass, DoorSingleItem,
     CollectableGeneric, CollectableComponent, CollectableGreenSlate, CollectableHackSpike, CollectableOverrideModule,
     CollectablePlasmaCell, CollectablePowerCell, CollectableStruct, CollectableRifle, CollectableCarbine, CollectableDrone,

@@ -1,6 +1,6 @@
 using System;
 
-/// <summary>The payload of every handle: slot number (1-based, 0 = Null) and the slot's generation when the handle was made.</summary>
+// Slot number (1-based, 0 = Null) and the slot's generation when the handle was made.
 public struct RawHandle : IEquatable<RawHandle>
 {
     public int v;

@@ -1,4 +1,4 @@
-/// <summary>A loot rack that restocks over time; upgrade slot 0 of the prop is its "opened" flag.</summary>
+// Upgrade slot 0 of the prop is its "opened" flag.
 public struct RefreshableData
 {
     public int storedAmount;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 public static class SUtil
 {
-    /// <summary>An assertion that stays on in release builds.</summary>
     public static void ReleaseAssert(bool condition, string message = "")
     {
         if (!condition)
@@ -12,7 +11,6 @@ public static class SUtil
         }
     }
 
-    /// <summary>Fisher-Yates, in place.</summary>
     public static void shuffle<T>(this IList<T> list, Random random)
     {
         for (int i = list.Count - 1; i > 0; i--)
@@ -22,7 +20,6 @@ public static class SUtil
         }
     }
 
-    /// <summary>Inline flag sets: bit index of a 64-bit word; going past it throws.</summary>
     public static bool getBit(ulong bits, int index)
     {
         ReleaseAssert(index >= 0 && index < 64, "flag index out of range");
@@ -35,7 +32,6 @@ public static class SUtil
         return value ? bits | 1uL << index : bits & ~(1uL << index);
     }
 
-    /// <summary>Inline handle lists store each handle as one long.</summary>
     public static long pack(RawHandle handle) => (long)handle.generation << 32 | (uint)handle.v;
     public static RawHandle unpack(long packed) => new RawHandle { v = (int)(uint)packed, generation = (uint)(packed >> 32) };
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-/// <summary>Allocator of one element type over Slabs; THandle is a struct holding exactly one RawHandle, and T starts with its SlabHeader.</summary>
+// THandle is a struct holding exactly one RawHandle, and T starts with its SlabHeader.
 public unsafe class SlabPool<T, THandle> where T : unmanaged where THandle : unmanaged
 {
     public Slabs<T> slabs = new Slabs<T>();

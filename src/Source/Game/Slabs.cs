@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
-/// <summary>Raw slot storage in fixed-size blocks that never move: a pointer from get() stays valid while more slots are added.</summary>
+// Fixed-size blocks that never move: a pointer from get() stays valid while more slots are added.
 public unsafe class Slabs<T> where T : unmanaged
 {
     const int BLOCK_SIZE = 1024;

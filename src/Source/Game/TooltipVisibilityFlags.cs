@@ -3,7 +3,6 @@ using System;
 [Flags]
 public enum TooltipVisibilityFlags
 {
-    None = 0,
     Normal = 1,
     PipeView = 2,
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 
-/// <summary>A width × height grid in native memory, row by row.</summary>
 public unsafe class UnManagedArray2D<T> where T : unmanaged
 {
     public readonly int width;

@@ -4,7 +4,6 @@ using UnityEngine;
 
 public static class Utils
 {
-    /// <summary>Components of T under root, inactive ones included, in hierarchy order (depth first, children in order).</summary>
     public static List<T> getComponentsInChildrenFixedOrderIncludingDisabled<T>(GameObject root)
     {
         var result = new List<T>();
@@ -25,7 +24,6 @@ public static class Utils
 
     public static double fmod(double a, double b) => a - b * Math.Floor(a / b);
 
-    /// <summary>"1h 02m 03s", "2m 05s", "42s".</summary>
     public static string formatSecondsAsTime(double seconds)
     {
         var t = TimeSpan.FromSeconds(Math.Max(0, Math.Round(seconds)));

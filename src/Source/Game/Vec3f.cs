@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-/// <summary>Engine-independent float3 of the simulation.</summary>
 public struct Vec3f : IEquatable<Vec3f>
 {
     public float x, y, z;

@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 
-/// <summary>uint4 of GPU instance data.</summary>
 [StructLayout(LayoutKind.Sequential)]
 public struct Vec4u
 {

@@ -1,6 +1,5 @@
 using System;
 
-/// <summary>Shows a 0..1 fill as the nearest number of its children switched on.</summary>
 public class BaseContinuousIndicator : BaseStepIndicator
 {
     public void SetState(float fraction)

@@ -1,9 +1,6 @@
 using UnityEngine;
 
-/// <summary>
-/// A two-state light: onObject shows in the on state, offObject in the off state, and a Light on the same object follows.
-/// SetState with updateAfterwards false leaves the switch to the next frame; Init and OverrideState switch at once.
-/// </summary>
+// SetState with updateAfterwards false leaves the switch to the next frame; Init and OverrideState switch at once.
 public class BaseIndicator : MonoBehaviour
 {
     public GameObject onObject;

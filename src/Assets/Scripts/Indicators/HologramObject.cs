@@ -1,6 +1,5 @@
 using UnityEngine;
 
-/// <summary>A highlight hologram: shown or hidden, and showing okObject or errorObject.</summary>
 public class HologramObject : MonoBehaviour
 {
     public GameObject okObject;

@@ -1,7 +1,3 @@
-using UnityEngine;
-
 public interface IAmMovable
 {
-    PropHandle GetHandle();
-    GameObject GetGameObject();
 }

@@ -5,5 +5,4 @@ public interface IDisintegrate
     void Disintegrate(InteractionMode interactionMode);
     bool CanBeDisintegrated(InteractionMode interactionMode);
     InventoryItemPrototypeId GetCost(InteractionMode interactionMode);
-    GameObject GetGameObject();
 }

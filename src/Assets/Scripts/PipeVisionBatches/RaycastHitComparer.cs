@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>Orders raycast hits nearest first.</summary>
 public class RaycastHitComparer : IComparer<RaycastHit>
 {
     public int Compare(RaycastHit a, RaycastHit b)

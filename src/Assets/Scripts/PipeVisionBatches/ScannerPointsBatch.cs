@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.RenderGraphModule;
 
-/// <summary>Pipe vision's scanner point cloud: 300 000 points as x, y, z floats, drawn as one instanced quad each.</summary>
 public class ScannerPointsBatch : IDisposable
 {
     const int POINT_COUNT = 300000;

@@ -5,10 +5,6 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.RenderGraphModule;
 
-/// <summary>
-/// Pipe vision's wireframes of one prop prototype: the outline's edges in one buffer, the instances (transform, prop handle for picking,
-/// line and fill colours) collected between start and end, then drawn in one procedural call.
-/// </summary>
 public class WireframeBatch : IDisposable
 {
     Material material;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-/// <summary>Slot 1: use what the player aims at.</summary>
 public class DefaultInteractionMode : InteractionMode
 {
     private IGetHighlighted highlighted;

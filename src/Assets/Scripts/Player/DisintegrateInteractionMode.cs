@@ -1,6 +1,5 @@
 using UnityEngine;
 
-/// <summary>The disintegrator: removes what the player aims at, for the charge it costs.</summary>
 public class DisintegrateInteractionMode : InteractionMode
 {
     public override ResearchId requiredResearch => ResearchId.Base;

@@ -1,15 +1,12 @@
 using UnityEngine;
 using UnityEngine.UIElements;
 
-/// <summary>A player tool on the mode toolbar. The mode selector activates one at a time and calls its ModeUpdate each frame.</summary>
 public abstract class InteractionMode : MonoBehaviour
 {
     public bool visibleOnToolbar = true;
     public Sprite toolbarSprite;
     public float interactDistance = 4f;
     public GameHud gameHud;
-
-    protected VisualElement uiRoot;
 
     public abstract ResearchId requiredResearch { get; }
     public abstract string GetUIID();
@@ -24,7 +21,6 @@ public abstract class InteractionMode : MonoBehaviour
 
     public virtual void SetupMode(VisualElement root)
     {
-        uiRoot = root;
     }
 
     public virtual void ActivateMode()
@@ -43,7 +39,6 @@ public abstract class InteractionMode : MonoBehaviour
         gameHud.SetPrompt("", "");
     }
 
-    /// <summary>What the player looks at within distance: the first T on the hit object or its parents, and the hit.</summary>
     public static T FindLookedAt<T>(float distance, out RaycastHit hit) where T : class
     {
         Transform eyes = SystemHolder.instance.playerObject.GetComponentInChildren<Camera>().transform;

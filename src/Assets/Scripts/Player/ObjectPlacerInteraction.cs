@@ -1,6 +1,5 @@
 using UnityEngine;
 
-/// <summary>Places the prop chosen at a PlacementModeTrigger where the player aims at a target that allows it, for its cost.</summary>
 public class ObjectPlacerInteraction : InteractionMode
 {
     public PropPrototypeId currentlyPlacing;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-/// <summary>The player's actions, queued where they happen and applied to the world at the start of the next tick.</summary>
 public unsafe class InputActionManager
 {
     readonly Queue<object> queue = new Queue<object>();
@@ -102,7 +101,6 @@ public unsafe class InputActionManager
         }
     }
 
-    /// <summary>Takes a prop and its nodes out of the world.</summary>
     static void removeProp(World world, Prop* prop)
     {
         var handle = prop->getHandleToSelf();

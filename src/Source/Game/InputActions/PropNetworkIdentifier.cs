@@ -1,4 +1,3 @@
-/// <summary>A reference to a prop that an input action carries to the tick that applies it.</summary>
 public unsafe struct PropNetworkIdentifier
 {
     public PropHandle handle;
@@ -13,6 +12,5 @@ public unsafe struct PropNetworkIdentifier
         handle = behaviour.propHandle;
     }
 
-    /// <summary>The prop, or null once it has left the world.</summary>
     public Prop* resolve(World world) => world.tryGet(handle);
 }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-/// <summary>A table whose indexer gives null for a missing key, as its readers null-check it.</summary>
+// The indexer gives null for a missing key, as its readers null-check it.
 public class LookupTable<TKey, TValue> : Dictionary<TKey, TValue> where TValue : class
 {
     public new TValue this[TKey key]

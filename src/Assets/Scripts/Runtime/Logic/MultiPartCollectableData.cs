@@ -1,4 +1,3 @@
-/// <summary>One removable part of a multi-part prop.</summary>
 public class MultiPartCollectableData
 {
     public string name;

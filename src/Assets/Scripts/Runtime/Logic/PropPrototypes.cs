@@ -51,7 +51,6 @@ public class PropPrototypes
         add(P.Locker, "Locker", null, 0, noNodes, InventoryItemPrototypeId.None);
         add(P.BoxCrate, "Crate", null, 0, noNodes, InventoryItemPrototypeId.None);
         add(P.JunkObject, "Junk", null, 0, noNodes);
-        add(P.JunkPile, "Junk Pile", null, 0, noNodes);
         add(P.BrokenPipe, "Broken Pipe", null, 0, noNodes);
         add(P.PlaceableLamp, "Lamp", null, 5, noNodes);
 
@@ -94,7 +93,6 @@ public class PropPrototypes
         prototypes[id] = prototype;
     }
 
-    /// <summary>The prototype; its prefab is the PropBehaviour registered at "Props/" + id, if any.</summary>
     public PropPrototype this[PropPrototypeId id]
     {
         get

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UIElements;
 
-/// <summary>The HUD on the screen UIDocument: the toolbar area, the prompt and its error, and the tooltip of what the player aims at.</summary>
 public class GameHud : MonoBehaviour
 {
     private VisualElement root;

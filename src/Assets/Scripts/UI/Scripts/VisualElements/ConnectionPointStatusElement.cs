@@ -1,6 +1,5 @@
 using UnityEngine.UIElements;
 
-/// <summary>One fluid need of a machine: "direction fluid message", marked correct or incorrect.</summary>
 public class ConnectionPointStatusElement : StatusElement
 {
     private readonly Label fluidLabel = new Label { name = "fluid" };

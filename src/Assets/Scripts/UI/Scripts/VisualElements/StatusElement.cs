@@ -1,6 +1,5 @@
 using UnityEngine.UIElements;
 
-/// <summary>A "title status" line, marked correct or incorrect.</summary>
 public class StatusElement : VisualElement
 {
     private readonly Label titleLabel = new Label { name = "title" };

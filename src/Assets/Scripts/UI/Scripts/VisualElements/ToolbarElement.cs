@@ -3,7 +3,6 @@ using UnityEngine.UIElements;
 
 namespace VisualElements
 {
-    /// <summary>The mode toolbar: one icon a mode, one of them selected.</summary>
     public class ToolbarElement : VisualElement
     {
         private readonly List<VisualElement> selectable = new List<VisualElement>();

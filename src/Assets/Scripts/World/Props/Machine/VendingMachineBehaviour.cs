@@ -1,4 +1,3 @@
-/// <summary>The vending machine: its recipe buttons sell items; its input slot shows the Obtainium put in.</summary>
 public class VendingMachineBehaviour : PropBehaviour
 {
     public StackInputSlot inputSlot;

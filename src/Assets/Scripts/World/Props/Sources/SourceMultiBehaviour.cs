@@ -1,4 +1,0 @@
-public class SourceMultiBehaviour : MultiSourceBehaviour
-{
-    public SourceMultiBehaviour() : base(PropPrototypeId.SourceMulti) { }
-}

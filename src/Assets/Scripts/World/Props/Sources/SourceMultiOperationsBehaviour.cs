@@ -1,4 +1,0 @@
-public class SourceMultiOperationsBehaviour : MultiSourceBehaviour
-{
-    public SourceMultiOperationsBehaviour() : base(PropPrototypeId.SourceMultiOperations) { }
-}
