@@ -39,6 +39,7 @@ namespace UnityEngine.Rendering
         public readonly Vector4[] pixels;
         public RTHandle(int width, int height) { this.width = width; this.height = height; pixels = new Vector4[width * height]; }
         public static implicit operator Texture(RTHandle handle) => new RenderTarget { handle = handle };
+        public void Release() { } // no GPU memory here to free
     }
 
     internal class RenderTarget : Texture { public RTHandle handle; }

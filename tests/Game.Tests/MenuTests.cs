@@ -87,7 +87,7 @@ public unsafe class MenuTests : System.IDisposable
                 var chunk = chunks.Find("chunk_" + y + "_" + x);
                 Assert.Equal(new Vector3(x, 0, y) * 90, chunk.position);
                 int rotation = (int)System.Math.Round(chunk.eulerAngles.y / 90);
-                Assert.InRange(rotation, 0, 2);
+                Assert.InRange(rotation, 0, 3);
                 string[] sides = { "North", "East", "South", "West" };
                 for (int k = 0; k < 4; k++)
                 {
@@ -108,14 +108,12 @@ public unsafe class MenuTests : System.IDisposable
     {
         NewGame();
         var spawner = new GameObject("Spawner").AddComponent<PrefabSpawner>();
-        new GameObject("Keep").transform.SetParent(spawner.transform);
         new GameObject("Old").transform.SetParent(spawner.transform);
         spawner.prefabs = new[] { StandIn.resources["Props/PlaceableLamp"] as GameObject, StandIn.resources["Props/Reducer"] as GameObject };
         spawner.quantityOfEach = 3;
         spawner.Generate();
         Run("frames 1");
-        Assert.Equal(1 + 2 * 3, spawner.transform.childCount);
-        Assert.Equal("Keep", spawner.transform.GetChild(0).name);
+        Assert.Equal(2 * 3, spawner.transform.childCount);
 
         var decoration = Object.FindObjectsByType<RandomDecoration>(FindObjectsSortMode.None).First();
         decoration.MakeRandomSelection();

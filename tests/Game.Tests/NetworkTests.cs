@@ -122,24 +122,32 @@ public unsafe class NetworkTests
         Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
         Assert.Equal(2 * 6 + 1, output.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Length + 1);
 
-        var seen = new HashSet<(int, int)> { (0, 0) };
-        var todo = new Stack<(int x, int y)>(seen);
-        int openings = 0;
-        while (todo.Count > 0)
+        (int, int) reach(LevelGeneratorSystem maze, int w, int h)
         {
-            var (x, y) = todo.Pop();
-            foreach (var (d, dx, dy) in new[] { (Direction.Up, 0, -1), (Direction.Right, 1, 0), (Direction.Down, 0, 1), (Direction.Left, -1, 0) })
+            var seen = new HashSet<(int, int)> { (0, 0) };
+            var todo = new Stack<(int x, int y)>(seen);
+            int openings = 0;
+            while (todo.Count > 0)
             {
-                bool inside = x + dx >= 0 && y + dy >= 0 && x + dx < 8 && y + dy < 6;
-                if (!inside) { if (d == Direction.Up || d == Direction.Left) Assert.False(maze.getOpen(x, y, d)); continue; }
-                bool open = maze.getOpen(x, y, d);
-                Assert.Equal(open, maze.getOpen(x + dx, y + dy, (Direction)(((int)d + 2) % 4)));
-                if (open && d is Direction.Right or Direction.Down) openings++;
-                if (open && seen.Add((x + dx, y + dy))) todo.Push((x + dx, y + dy));
+                var (x, y) = todo.Pop();
+                foreach (var (d, dx, dy) in new[] { (Direction.Up, 0, -1), (Direction.Right, 1, 0), (Direction.Down, 0, 1), (Direction.Left, -1, 0) })
+                {
+                    bool inside = x + dx >= 0 && y + dy >= 0 && x + dx < w && y + dy < h;
+                    if (!inside) { if (d == Direction.Up || d == Direction.Left) Assert.False(maze.getOpen(x, y, d)); continue; }
+                    bool open = maze.getOpen(x, y, d);
+                    Assert.Equal(open, maze.getOpen(x + dx, y + dy, (Direction)(((int)d + 2) % 4)));
+                    if (open && d is Direction.Right or Direction.Down) openings++;
+                    if (open && seen.Add((x + dx, y + dy))) todo.Push((x + dx, y + dy));
+                }
             }
+            return (seen.Count, openings);
         }
-        Assert.Equal(48, seen.Count);
+        var (cells, openings) = reach(maze, 8, 6);
+        Assert.Equal(48, cells);
         // a spanning tree has 47 openings; about 30% of the walls left between inner cells open too
         Assert.InRange(openings - 47, 8, 12);
+        // each cell tries its own four directions, so a narrow maze reaches every cell too
+        maze.generate(3, 7);
+        Assert.Equal(21, reach(maze, 3, 7).Item1);
     }
 }

@@ -74,7 +74,10 @@ public unsafe class PlayerToolsTests : System.IDisposable
     {
         var trigger = Find<PlacementModeTrigger>();
         Assert.True(trigger.cantAffordGameObject.activeSelf);
-        world.data.inventory.adjustCount(Item.Obtainium, 12);
+        world.data.inventory.adjustCount(Item.Obtainium, 3);
+        Run("frames 1");
+        Assert.True(trigger.cantAffordGameObject.activeSelf); // the lamp costs 5
+        world.data.inventory.adjustCount(Item.Obtainium, 9);
         Run("frames 1");
         Assert.True(trigger.availableObject.activeSelf && !trigger.cantAffordGameObject.activeSelf);
         AimAt(48, 0.5f, 5);
@@ -129,6 +132,8 @@ public unsafe class PlayerToolsTests : System.IDisposable
         Assert.True(Find<PipeVision>().enabled);
         Assert.True(hud.ClassListContains("pipe-vision"));
         Assert.True(player.noclip);
+        selector.SkipToMode(locked);
+        Assert.True(Find<PipeVision>().enabled);
         Run("lookat 3 0.5 5");
         Assert.Equal("Reducer", tooltip.First());
         Run("goto 24 0 7", "lookat 24 0.5 9");

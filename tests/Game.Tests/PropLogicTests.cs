@@ -176,5 +176,9 @@ public unsafe class PropLogicTests
         Assert.Equal(0, PropLogic.getTotalSubstratesAtResearchLevel(Constants.substrateCosts[0] - 1));
         Assert.Equal(2, PropLogic.getTotalSubstratesAtResearchLevel(Constants.substrateCosts[1]));
         Assert.Equal(Constants.substrateCosts.Length, PropLogic.getTotalSubstratesAtResearchLevel(long.MaxValue));
+        world.data.goalData.researchPointsProduced = Constants.substrateCosts[0] / 2;
+        Assert.Equal(0.5f, PropLogic.GetNextSubstrateCompletion(world));
+        world.data.goalData.substratesClaimed = Constants.substrateCosts.Length;
+        Assert.Equal(1f, PropLogic.GetNextSubstrateCompletion(world));
     }
 }

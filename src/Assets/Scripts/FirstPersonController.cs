@@ -37,7 +37,7 @@ public class FirstPersonController : MonoBehaviour
     {
         transform.position = position;
         yaw = eulerRotation.y;
-        pitch = eulerRotation.x;
+        pitch = eulerRotation.x > 180 ? eulerRotation.x - 360 : eulerRotation.x;
     }
 
     public void returnToFakePosition()

@@ -326,6 +326,9 @@ public class PipeVisionRenderPass : ScriptableRenderPass, IDisposable
 
     public void Dispose()
     {
+        renderBufferRTHandle?.Release();
+        UnityEngine.Object.DestroyImmediate(resolveColorsMaterial);
+
         pipeLinesBatch.Dispose();
 
         scannerPointsBatch.Dispose();

@@ -48,7 +48,7 @@ public class PlacementModeTrigger : MonoBehaviour, IInteractable, TooltipProvide
     {
         World world = SystemHolder.instance.world;
         InventoryItemPrototypeId obtainiumId = InventoryItemPrototypeId.Obtainium;
-        int obtainiumCost = InventoryItemPrototypes.instance[obtainiumId].recipe.cost;
+        int obtainiumCost = PropPrototypes.instance[whatToPlace].craftCost;
         int state = world.data.researchData.getUnlocked(enablingResearch) ? (world.data.inventory.getCount(obtainiumId) >= obtainiumCost ? 2 : 1) : 0;
         SetState(state);
     }

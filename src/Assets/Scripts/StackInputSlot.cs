@@ -85,7 +85,7 @@ public class StackInputSlot : MachinePart, IInteractable
         // find max valid position
         BaseStepIndicator realIndicator = null;
         for (int i = newMax; i > 0; i--) {
-            if (stackIndicators.ContainsKey(i) && i >= newMax) {
+            if (stackIndicators.ContainsKey(i) && realIndicator == null) {
                 realIndicator = stackIndicators[i];
             }
         }

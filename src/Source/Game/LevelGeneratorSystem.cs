@@ -14,9 +14,9 @@ public class LevelGeneratorSystem
         map.zeroMemory();
 
         var random = new Random(12345);
-        var directions = new Direction[] { Direction.Up, Direction.Down, Direction.Left, Direction.Right };
         void run(int x, int y)
         {
+            var directions = new Direction[] { Direction.Up, Direction.Down, Direction.Left, Direction.Right };
             map.get(x,y)->visited = true;
             SUtil.shuffle(directions, random);
             foreach (var direction in directions)

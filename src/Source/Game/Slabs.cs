@@ -23,4 +23,9 @@ public unsafe class Slabs<T> where T : unmanaged
         }
         return size++;
     }
+
+    ~Slabs()
+    {
+        foreach (var block in blocks) NativeMemory.Free((void*)block);
+    }
 }

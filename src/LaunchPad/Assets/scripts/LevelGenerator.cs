@@ -26,7 +26,7 @@ public class LevelGenerator : MonoBehaviour
         {
             for (int y = 0; y < generatedMap.width; y++)
             {
-                int rotationIndex = r.Next(0, 3);
+                int rotationIndex = r.Next(0, 4);
 
                 Quaternion rotation = Quaternion.Euler(0, rotationIndex * 90, 0);
 

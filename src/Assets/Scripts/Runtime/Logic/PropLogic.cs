@@ -527,7 +527,7 @@ public static class PropLogic {
 	}
 
 	public static long getResearchPointsRequiredForNextSubstrate(World world) {
-		return getResearchPointsRequired(world.data.goalData.substratesClaimed + 1);
+		return getResearchPointsRequired(world.data.goalData.substratesClaimed);
 	}
 
 	public static int getTotalSubstratesAtCurrentResearchLevel(World world) {
@@ -551,12 +551,12 @@ public static class PropLogic {
     }
     public static float GetNextSubstrateCompletion(World world) {
         var requiredPoints = getResearchPointsRequired(world.data.goalData.substratesClaimed);
-        var earlierPoints = getResearchPointsRequired(world.data.goalData.substratesClaimed - 1);
+        var earlierPoints = world.data.goalData.substratesClaimed > 0 ? getResearchPointsRequired(world.data.goalData.substratesClaimed - 1) : 0;
         
         var numer = world.data.goalData.researchPointsProduced  - earlierPoints;
         var denom = requiredPoints - earlierPoints;
         
-        return (float)numer/ (float)denom;
+        return denom > 0 ? (float)numer/ (float)denom : 1f;
     }
     
     public static int getTotalSubstratesAtResearchLevel(long points){

@@ -136,17 +136,17 @@ public class InteractionModeSelector : MonoBehaviour {
 
     public void SkipToMode(int mode)
     {
-        if (currentModeIndex != -1)
-        {
-            var lastMode = allModes[currentModeIndex];
-            lastMode.DeactivateMode();
-        }
-
         var selected = allModes[mode];
         if (currentModeIndex != -1) {
             if(!selected.IsUnlocked()) {
                 return;
             }
+        }
+
+        if (currentModeIndex != -1)
+        {
+            var lastMode = allModes[currentModeIndex];
+            lastMode.DeactivateMode();
         }
 
         selected.ActivateMode();
