@@ -95,7 +95,10 @@ public static class Program
             case "type":
                 element<TextField>(c[1]).value = string.Join(" ", c.Skip(2));
                 break;
-            case "show" when c.Length > 1: show(GameObject.Find(string.Join(" ", c[1..])) ?? throw new ArgumentException("no scene object named " + string.Join(" ", c[1..])), ""); break;
+            case "show" when c.Length > 1:
+                string name = string.Join(" ", c[1..]);
+                show(GameObject.Find(name) ?? throw new ArgumentException("no scene object named " + name), "");
+                break;
             case "show": show(); break;
             case "state": state(); break;
             case "quit": StandIn.quitRequested = true; break;

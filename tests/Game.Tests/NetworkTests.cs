@@ -122,7 +122,7 @@ public unsafe class NetworkTests
         Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
         Assert.Equal(2 * 6 + 1, output.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Length + 1);
 
-        (int, int) reach(LevelGeneratorSystem maze, int w, int h)
+        (int, int) reach(int w, int h)
         {
             var seen = new HashSet<(int, int)> { (0, 0) };
             var todo = new Stack<(int x, int y)>(seen);
@@ -142,12 +142,12 @@ public unsafe class NetworkTests
             }
             return (seen.Count, openings);
         }
-        var (cells, openings) = reach(maze, 8, 6);
+        var (cells, openings) = reach(8, 6);
         Assert.Equal(48, cells);
         // a spanning tree has 47 openings; about 30% of the walls left between inner cells open too
         Assert.InRange(openings - 47, 8, 12);
         // each cell tries its own four directions, so a narrow maze reaches every cell too
         maze.generate(3, 7);
-        Assert.Equal(21, reach(maze, 3, 7).Item1);
+        Assert.Equal(21, reach(3, 7).Item1);
     }
 }
