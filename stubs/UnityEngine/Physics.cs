@@ -35,7 +35,7 @@ namespace UnityEngine
                 near = Math.Max(near, Math.Min(t1, t2));
                 far = Math.Min(far, Math.Max(t1, t2));
             }
-            return near <= far ? near : (float?)null;
+            return near <= far ? near : null;
         }
 
         internal override bool overlaps(Vector3 point, float radius)
@@ -59,7 +59,7 @@ namespace UnityEngine
             if (disc < 0) return null;
             float t = -b - (float)Math.Sqrt(disc);
             if (t < 0) t = -b + (float)Math.Sqrt(disc);
-            return t >= 0 ? t : (float?)null;
+            return t >= 0 ? t : null;
         }
 
         internal override bool overlaps(Vector3 point, float r) => (point - transform.TransformPoint(center)).magnitude <= r + worldRadius;

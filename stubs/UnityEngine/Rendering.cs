@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using Unity.Collections;
 using UnityEngine.Rendering.RenderGraphModule;
-using UnityEngine.Rendering.Universal;
 
 namespace UnityEngine.Rendering
 {

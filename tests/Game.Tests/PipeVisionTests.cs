@@ -29,8 +29,8 @@ public unsafe class PipeVisionTests
         foreach (var pair in world.directedConnections)
         {
             var instance = instances.Single(i => ((Vec4u)field(i, "extra")).x == (uint)pair.a.real.v);
-            Assert.Equal((Vector3)world.get(pair.a)->getPosition(world), (Vector3)(Vector4)field(instance, "posA"));
-            Assert.Equal((Vector3)world.get(pair.b)->getPosition(world), (Vector3)(Vector4)field(instance, "posB"));
+            Assert.Equal(world.get(pair.a)->getPosition(world), (Vector3)(Vector4)field(instance, "posA"));
+            Assert.Equal(world.get(pair.b)->getPosition(world), (Vector3)(Vector4)field(instance, "posB"));
             // the upstream fluid's colour: matter blue (0.2, 0.5, 1), or grey (0.5) where nothing flows
             Assert.Equal(world.get(pair.a)->currentItemType == FluidPrototypeId.Matter ? 0x337FFF00u : 0x7F7F7F00u, ((Vec4u)field(instance, "extra")).z);
         }

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 public abstract class RefreshableLootBehavior : PropBehaviour
 {
     public InventoryItemPrototypeId editorOnly_givenItem = InventoryItemPrototypeId.Obtainium;

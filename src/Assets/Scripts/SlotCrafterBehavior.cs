@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 
 public abstract class SlotCrafterBehavior : PropBehaviour, TooltipProvider
 {

@@ -1,4 +1,3 @@
-using System;
 using System.Runtime.InteropServices;
 
 public unsafe class UnManagedArray2D<T> where T : unmanaged

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 public interface IDisintegrate
 {
     void Disintegrate(InteractionMode interactionMode);
