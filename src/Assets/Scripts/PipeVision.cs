@@ -185,7 +185,7 @@ public class PipeVisionRenderPass : ScriptableRenderPass, IDisposable
             var hitsCount = Physics.RaycastNonAlloc(new Ray(camera.transform.position, direction), hits, 100.0f, 1 << 6);
             for (int j = 0; j < hitsCount; j++)
             {
-                var slot = random.Next(0, 300000) * 3;
+                var slot = random.Next(0, ScannerPointsBatch.POINT_COUNT) * 3;
                 scannerPointsBatch.points[slot] = hits[j].point.x;
                 scannerPointsBatch.points[slot + 1] = hits[j].point.y;
                 scannerPointsBatch.points[slot + 2] = hits[j].point.z;

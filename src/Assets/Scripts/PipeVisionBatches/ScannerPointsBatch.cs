@@ -4,7 +4,7 @@ using UnityEngine.Rendering.RenderGraphModule;
 
 public class ScannerPointsBatch : IDisposable
 {
-    const int POINT_COUNT = 300000;
+    public const int POINT_COUNT = 300000;
 
     public float[] points = new float[POINT_COUNT * 3];
 
