@@ -327,7 +327,7 @@ public class PipeVisionRenderPass : ScriptableRenderPass, IDisposable
     public void Dispose()
     {
         renderBufferRTHandle?.Release();
-        UnityEngine.Object.DestroyImmediate(resolveColorsMaterial);
+        UnityEngine.Object.Destroy(resolveColorsMaterial);
 
         pipeLinesBatch.Dispose();
 
